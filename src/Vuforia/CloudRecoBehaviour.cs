@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace Vuforia 
+{
+	/// <summary>
+	/// Project-side subclass of the Vuforia abstract behaviour.
+	/// </summary>
+	public class CloudRecoBehaviour : CloudRecoAbstractBehaviour
+	{
+		
+	}
+}
