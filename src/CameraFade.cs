@@ -58,7 +58,7 @@ public class CameraFade : MonoSingleton<CameraFade>
     /// Fade in means the overlay alpha goes from 1 to 0. When it ends, input is re-enabled, the
     /// state becomes None and func runs.
     /// </summary>
-    public void FadeIn(float time, Action func)
+    public void FadeIn(float time, Action func = null)
     {
         EnableInput(false);
         fadeState = CameraFade.FadeState.In;

@@ -65,4 +65,12 @@ namespace ProgressBar.Utils {
 		/// </summary>
 		public float PercentAsInt { get { return (int)PercentAsFloat; } }
 	}
+
+	public interface IIncrementable {
+		void IncrementValue(float inc);
+	}
+
+	public interface IDecrementable {
+		void DecrementValue(float dec);
+	}
 }
