@@ -70,6 +70,7 @@ public class CStartScene : MonoSingletonScene<CStartScene>
 		yield return new WaitForEndOfFrame();
 
 		m_YPos = m_ScrollView.GetComponent<UIPanel>().finalClipRegion.y;
+		InitTopItems();
 		InitBottomItems();
 
 		m_MuseumLabel.text = MonoSingleton<JsonDataRead>.Instance.startItems[0].sTitle;

@@ -122,5 +122,10 @@ public class CVRItem : MonoBehaviour
         GetComponent<BoxCollider>().size = new Vector3(GetComponent<BoxCollider>().size.x, m_Texture.height, 1);
         GetComponent<BoxCollider>().center = new Vector3(GetComponent<BoxCollider>().size.x / 2, -(GetComponent<BoxCollider>().size.y / 2), 1);
         m_bLoaded = true;
+
+        if (loadFinishCall != null)
+        {
+            loadFinishCall();
+        }
     }
 }
