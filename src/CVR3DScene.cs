@@ -33,6 +33,7 @@ public class CVR3DScene : MonoBehaviour
 
 	IEnumerator Start()
 	{
+		MonoSingleton<JsonDataRead>.Instance.b3DVR = false;
 		m_bLoaded = false;
 		m_TirangleDown.gameObject.SetActive(false);
 		m_SoundOff.gameObject.SetActive(false);

@@ -226,9 +226,9 @@ public class CVRMenu : MonoSingletonScene<CVRMenu>
 
     public void UnlockItem(string itemID)
     {
-        for (int i = 0; i < MonoSingleton<JsonDataRead>.Instance.vrData.Length; ++i)
+        for (int i = 0; i < MonoSingleton<JsonDataRead>.Instance.vrHighItems.Length; ++i)
         {
-            if (itemID == MonoSingleton<JsonDataRead>.Instance.vrData[i].iosItemID)
+            if (itemID == MonoSingleton<JsonDataRead>.Instance.vrHighItems[i].iosItemID)
             {
                 m_Items[i].m_LockTexture.gameObject.SetActive(false);
                 break;

@@ -322,6 +322,9 @@ public class JsonDataRead : MonoSingleton<JsonDataRead>
             vrHighItems[i].nViewCount = int.Parse(item["viewCount"].ToString());
             vrHighItems[i].nLikeCount = int.Parse(item["likeCount"].ToString());
             vrHighItems[i].signFilePath = item["signFilePath"].ToString();
+            vrHighItems[i].itemPrice = double.Parse(item["paid"].ToString());
+            vrHighItems[i].itemName = item["productName"].ToString();
+            vrHighItems[i].iosItemID = item["iosItemID"].ToString();
 
 
             www = new WWW(ControllerBaseURL + "GetVRImageData/" + vrHighItems[i].nID);
@@ -406,6 +409,9 @@ public class JsonDataRead : MonoSingleton<JsonDataRead>
             curVRHighItems[i].sTitle = item["title"].ToString();
             curVRHighItems[i].nViewCount = int.Parse(item["viewCount"].ToString());
             curVRHighItems[i].nLikeCount = int.Parse(item["likeCount"].ToString());
+            curVRHighItems[i].itemPrice = double.Parse(item["paid"].ToString());
+            curVRHighItems[i].itemName = item["productName"].ToString();
+            curVRHighItems[i].iosItemID = item["iosItemID"].ToString();
 
 
             www = new WWW(ControllerBaseURL + "GetVRImageData/" + curVRHighItems[i].nID);
@@ -560,6 +566,7 @@ public class JsonDataRead : MonoSingleton<JsonDataRead>
             curVRData[i].itemPrice          = double.Parse(item["paid"].ToString());
             curVRData[i].itemName           = item["productName"].ToString();
             curVRData[i].iosItemID          = item["iosItemID"].ToString();
+            curVRData[i].sBGSoundFilePath   = item["bgSoundFilePath"].ToString();
 
             www = new WWW(ControllerBaseURL + "GetVRImageData/" + curVRData[i].nID);
             yield return www;
@@ -578,6 +585,7 @@ public class JsonDataRead : MonoSingleton<JsonDataRead>
                 curVRData[i].vrImages[j].downImagePath      = itemImage["downImage"].ToString();
                 curVRData[i].vrImages[j].rightImagePath     = itemImage["rightImage"].ToString();
                 curVRData[i].vrImages[j].leftImagePath      = itemImage["leftImage"].ToString();
+                curVRData[i].vrImages[j].soundPath          = itemImage["sound"].ToString();
             }
 
             www = new WWW(ControllerBaseURL + "GetVR3DData/" + curVRData[i].nID);
