@@ -1,0 +1,29 @@
+// Stand-in for Unity's Renderer, MeshRenderer, SpriteRenderer and Material: they keep the state the
+// scripts set (material texture, sprite colour, enabled); nothing is drawn.
+namespace UnityEngine
+{
+    public class Material : Object
+    {
+        public Texture mainTexture;
+    }
+
+    public class Renderer : Component
+    {
+        public bool enabled = true;
+        public Material sharedMaterial;
+
+        // Unity gives each renderer its own copy on first use; one material a renderer here.
+        public Material material
+        {
+            get => sharedMaterial ??= new Material();
+            set => sharedMaterial = value;
+        }
+    }
+
+    public class MeshRenderer : Renderer { }
+
+    public class SpriteRenderer : Renderer
+    {
+        public Color color = Color.white;
+    }
+}
