@@ -224,7 +224,8 @@ namespace UnityEngine
             return c;
         }
 
-        // Runs the coroutine to its next yield; a yielded IEnumerator (WWW too) runs nested.
+        // Runs the coroutine to its next yield; a yielded IEnumerator runs nested. A WWW is waited on
+        // and resumes in a later frame even when it is done already.
         static void Step(Coroutine c)
         {
             c.frame = Time.frameCount;
@@ -237,7 +238,7 @@ namespace UnityEngine
                 try { more = e.MoveNext(); }
                 catch (Exception ex) { Host.Exceptions++; Host.Log(ex.ToString()); End(c); return; }
                 if (!more) { c.routines.Pop(); continue; }
-                if (e.Current is IEnumerator nested) { c.routines.Push(nested); continue; }
+                if (e.Current is IEnumerator nested && !(nested is CustomYieldInstruction)) { c.routines.Push(nested); continue; }
                 c.waitOn = e.Current;
                 if (c.waitOn is WaitForSeconds w) c.resumeAt = Time.time + w.seconds;
                 return;
@@ -252,6 +253,7 @@ namespace UnityEngine
                 case WaitForSeconds _: return Time.time >= c.resumeAt - 0.0001f && c.frame < Time.frameCount;
                 case AsyncOperation a: return a.isDone;
                 case Coroutine o: return o.done;
+                case CustomYieldInstruction y: return c.frame < Time.frameCount && !((IEnumerator)y).MoveNext();
                 default: return c.frame < Time.frameCount;
             }
         }
