@@ -147,6 +147,11 @@ public class Player
                     return n > 0 ? "recognized " + a[0] : "no cloud recognition is listening";
                 }
             case "lose": { int n = Vuforia.CloudRecognition.Lose(); Host.Frame(); return "lost " + n + " target(s)"; }
+            case "pause": case "resume":   // the app goes to the background / comes back: OnApplicationPause to the active objects
+                foreach (var t in Host.Roots().SelectMany(r => r.GetComponentsInChildren<Transform>()).ToList())
+                    t.gameObject.SendMessage("OnApplicationPause", cmd == "pause", SendMessageOptions.DontRequireReceiver);
+                Host.Frame();
+                return cmd + "d";
             case "load": Host.LoadScene(Need(rest)); Host.Frame(); return "loaded " + rest;
             case "quit": Host.Quit(); quit = true; return "bye";
             default: throw new Exception("unknown command " + cmd);

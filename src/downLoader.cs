@@ -324,7 +324,7 @@ internal class downLoader : MonoBehaviour
             case "AssetBundle":
                 // The same target scanned again reuses the loaded model and only re-parents it.
                 // lastModelName is updated even if the download is later abandoned.
-                if (m_targetName != lastModelName || lastModelName == string.Empty)
+                if (m_targetName != lastModelName || lastModelName == string.Empty || modelObj == null)
                 {
                     if (modelObj != null)
                     {

@@ -12,15 +12,8 @@ namespace Vuforia
 		bool mStarted;
 		Action onStarted;
 
-		// The scene's AR camera; one is made when the scene has none.
-		public static VuforiaBehaviour Instance
-		{
-			get
-			{
-				if (!instance) instance = FindObjectOfType<VuforiaBehaviour>() ?? new GameObject("ARCamera").AddComponent<VuforiaBehaviour>();
-				return instance;
-			}
-		}
+		// The scene's AR camera.
+		public static VuforiaBehaviour Instance => instance ? instance : instance = FindObjectOfType<VuforiaBehaviour>();
 
 		// Fired once Vuforia has started; a handler added after that is called at once.
 		public event Action StartEvent
@@ -42,7 +35,7 @@ namespace Vuforia
 
 	public class CameraDevice
 	{
-		public enum FocusMode { FOCUS_MODE_NORMAL, FOCUS_MODE_TRIGGERAUTO, FOCUS_MODE_CONTINUOUSAUTO, FOCUS_MODE_INFINITY, FOCUS_MODE_MACRO }
+		public enum FocusMode { FOCUS_MODE_NORMAL, FOCUS_MODE_CONTINUOUSAUTO }
 
 		public static CameraDevice Instance { get; } = new CameraDevice();
 		public FocusMode CurrentFocusMode { get; private set; }
@@ -71,19 +64,16 @@ namespace Vuforia
 
 	public class TargetFinder
 	{
-		public enum InitState { INIT_DEFAULT, INIT_RUNNING, INIT_SUCCESS, INIT_ERROR_NO_NETWORK_CONNECTION, INIT_ERROR_SERVICE_NOT_AVAILABLE }
+		public enum InitState { INIT_DEFAULT, INIT_ERROR_NO_NETWORK_CONNECTION, INIT_ERROR_SERVICE_NOT_AVAILABLE }
 		public enum UpdateState
 		{
-			UPDATE_IDLE, UPDATE_RESULTS_AVAILABLE, UPDATE_NO_MATCH, UPDATE_NO_REQUEST, UPDATE_ERROR_AUTHORIZATION_FAILED,
-			UPDATE_ERROR_PROJECT_SUSPENDED, UPDATE_ERROR_NO_NETWORK_CONNECTION, UPDATE_ERROR_SERVICE_NOT_AVAILABLE,
+			UPDATE_ERROR_AUTHORIZATION_FAILED, UPDATE_ERROR_PROJECT_SUSPENDED, UPDATE_ERROR_NO_NETWORK_CONNECTION, UPDATE_ERROR_SERVICE_NOT_AVAILABLE,
 			UPDATE_ERROR_BAD_FRAME_QUALITY, UPDATE_ERROR_UPDATE_SDK, UPDATE_ERROR_TIMESTAMP_OUT_OF_RANGE, UPDATE_ERROR_REQUEST_TIMEOUT
 		}
 
 		public struct TargetSearchResult
 		{
-			public string TargetName, UniqueTargetId, MetaData;
-			public float TargetSize;
-			public byte TrackingRating;
+			public string TargetName, MetaData;
 		}
 
 		readonly List<ImageTargetBehaviour> tracked = new List<ImageTargetBehaviour>();
@@ -143,8 +133,6 @@ namespace Vuforia
 			handler.OnTrackableStateChanged(Status.UNKNOWN, mStatus);
 		}
 
-		public bool UnregisterTrackableEventHandler(ITrackableEventHandler handler) => handlers.Remove(handler);
-
 		// The tracker's report; the handlers hear of a change.
 		public void OnTrackerUpdate(Status newStatus)
 		{
@@ -198,7 +186,7 @@ namespace Vuforia
 		// result. Returns how many handlers heard it.
 		public static int Recognize(string targetName, string metadata)
 		{
-			var result = new TargetFinder.TargetSearchResult { TargetName = targetName, MetaData = metadata, UniqueTargetId = Guid.NewGuid().ToString("N") };
+			var result = new TargetFinder.TargetSearchResult { TargetName = targetName, MetaData = metadata };
 			int n = 0;
 			foreach (var b in UnityEngine.Object.FindObjectsOfType<CloudRecoAbstractBehaviour>()) n += b.Report(result);
 			return n;
