@@ -19,7 +19,7 @@ public static partial class Scenes
 
         Add("AIScene", typeof(AIScene));
         R("AIScene.AIQuestionPrefab", new Rule { Name = "question", Add = T(typeof(AIQuestion), typeof(BoxCollider)) });
-        R("AIScene.grid", new Rule { Under = "scrollView" });
+        R("AIScene.grid", new Rule { Under = "scrollView", Then = go => { var g = go.GetComponent<UIGrid>(); g.arrangement = UIGrid.Arrangement.Vertical; g.cellHeight = 100; } });
         R("AIQuestion.questionText", new Rule { On = "" });
         Add("AIAnswerScene", typeof(AIAnswerScene));
 

@@ -20,11 +20,12 @@ public class AIScene : MonoBehaviour {
 
 	void OnLoadOver()
 	{
-		// Destroy is deferred to the end of the frame, so childCount and the indices stay stable
-		// through this loop.
-		for(int i = 0;i < grid.transform.childCount;i ++)
+		// Old questions leave the grid at once (Destroy is deferred), so Reposition lays out only the new ones.
+		while(grid.transform.childCount > 0)
 		{
-			Destroy(grid.GetChild(i).gameObject);
+			Transform old = grid.transform.GetChild(0);
+			old.parent = null;
+			Destroy(old.gameObject);
 		}
 
 		for(int i = 0;i <MonoSingleton<JsonDataRead>.Instance.qaData.Length;i ++)

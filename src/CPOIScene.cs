@@ -48,6 +48,7 @@ public class CPOIScene : MonoSingletonScene<CPOIScene>
 		CSceneManager.Instance.selectLanguage = "中文";
 
 		// Loading starts in Awake; Update watches bLoadPOIData to build the page once.
+		JsonDataRead.Instance.bLoadPOIData = false;
 		StartCoroutine(JsonDataRead.Instance.LoadPOIData(CSceneManager.Instance.poiId));
 	}
 

@@ -37,7 +37,7 @@ public class DataDownLoadScene : MonoBehaviour {
             }
 
             // Clamp so the bar never passes 100 once every file has reported progress 1.
-            if (stepIndex > dataNums)
+            if (stepIndex >= dataNums)
             {
                 stepIndex = dataNums;
                 downloadPercent = 100;
@@ -75,6 +75,8 @@ public class DataDownLoadScene : MonoBehaviour {
 
     public void OnClickDownLoad()
     {
+        stepIndex = 0;
+        downLoadWWW = null;
         selectUI.SetActive(false);
         downloadingUI.SetActive(true);
         StartCoroutine(LoadAllPOIData());
@@ -84,6 +86,7 @@ public class DataDownLoadScene : MonoBehaviour {
     {
         if (downLoadWWW != null)
         {
+            StopAllCoroutines();
             downLoadWWW.Dispose();
             downLoadWWW = null;
             selectUI.SetActive(true);

@@ -80,7 +80,7 @@ public class ModelShowMenu : MonoBehaviour
     {
         JsonDataRead.Instance.selectModelIndex = selectIndex;
 
-        CSceneManager.Instance.LoadScene("StartScene", "ModelShowScene");
+        CSceneManager.Instance.LoadScene("ModelShowMenu", "ModelShowScene");
     }
 
     public void ClickBack()

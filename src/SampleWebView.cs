@@ -52,7 +52,6 @@ public class SampleWebView : MonoBehaviour {
 			case RuntimePlatform.IPhonePlayer:
 			case RuntimePlatform.Android:
 				string src = Path.Combine(Application.streamingAssetsPath, Url);
-				string dst = Path.Combine(Application.persistentDataPath, Url);
 				string result = string.Empty;
 					// src is the URL itself. A value without "://" is read as a local file path.
 					src = Url; 
@@ -64,7 +63,6 @@ public class SampleWebView : MonoBehaviour {
 						} else {
 							result = System.IO.File.ReadAllText (src);
 						}
-						System.IO.File.WriteAllText (dst, result);
 
                         Debug.Log("result:::::::::::::::::: " + result);
 
