@@ -6,7 +6,7 @@ public static partial class Scenes
 {
     static partial void VRScenes()
     {
-                With[typeof(CVRItem)] = With[typeof(ModelImageItem)] = T(typeof(BoxCollider));
+        With[typeof(CVRItem)] = With[typeof(ModelImageItem)] = T(typeof(BoxCollider));
         With[typeof(CVRInfoItem)] = T(typeof(UITexture));
 
         Add("VRMenu", typeof(CVRMenu));
@@ -14,12 +14,14 @@ public static partial class Scenes
         R("CVRMenu.m_RestorePurchase", new Rule { Add = T(typeof(UISprite)) });
 
         Add("InfoScene", typeof(CVRInfoScene), typeof(AudioSource));
-        R("CVRInfoScene.tween", new Rule { On = "descriptionPanel" });
+        R("CVRInfoScene.tween", new Rule { Name = "descriptionPanel" });   // the tween moves the description panel
+        R("CVRInfoScene.descriptionPanel", new Rule { On = "descriptionPanel" });
         R("CVRInfoScene.description", new Rule { Under = "descriptionPanel" });
         R("CVRInfoScene.descriptionBg", new Rule { Under = "descriptionPanel" });
         R("CVRInfoScene.showHideBtn", new Rule { Under = "descriptionPanel" });
         R("CVRInfoScene.fingerBtn", new Rule { Add = T(typeof(UISprite)) });
         R("CVRInfoScene.videoPanel", new Rule { Off = true });
+        R("CVRInfoScene.imageBtn", new Rule { Off = true });   // shown once the gallery's list says so
         foreach (var f in new[] { "downloadPanel", "confirmPanel", "videoProgress" }) R("CVRInfoScene." + f, new Rule { Under = "videoPanel" });
         R("CVRInfoScene.downloadPanel", new Rule { Under = "videoPanel", Off = true });
         R("CVRInfoScene.videoCtrl", new Rule { Off = true });

@@ -442,6 +442,12 @@ public class CVRInfoScene : MonoSingletonScene<CVRInfoScene>
         isVideoReady = true;
     }
 
+    // The finger button: the confirm panel while the video is not saved yet, else play/stop.
+    public void OnFingerBtn()
+    {
+        if (CheckVideoDownload()) videoPanel.SetActive(true); else ClickPlayFingerVideo();
+    }
+
     public void ClickCancel()
     {
         videoPanel.SetActive(false);

@@ -155,7 +155,6 @@ public class CVRScene : MonoSingletonScene<CVRScene> {
 			InitItems();
 			
 			m_Title.text = MonoSingleton<JsonDataRead>.Instance.vrData[MonoSingleton<JsonDataRead>.Instance.curVRID].sTitle;
-			m_CurID = 0;
 		}
 	}
 
@@ -326,7 +325,10 @@ public class CVRScene : MonoSingletonScene<CVRScene> {
 
 		}
 
-		if( MonoSingleton<JsonDataRead>.Instance.poiData.subContentId != null && MonoSingleton<JsonDataRead>.Instance.poiData.subContentId != string.Empty ) {
+		// A POI's sub-picture applies only when the POI page opened this panorama (the back key
+		// leaves the POI page without clearing it).
+		ArrayList scenes = MonoSingleton<CSceneManager>.Instance.m_SceneList;
+		if( MonoSingleton<JsonDataRead>.Instance.poiData.subContentId != null && MonoSingleton<JsonDataRead>.Instance.poiData.subContentId != string.Empty && (string)scenes[scenes.Count - 1] == "POIScene" ) {
 			// subContentId must hold an integer index into vrImages; int.Parse throws on any other
 			// text.
 			ResetImages( int.Parse( MonoSingleton<JsonDataRead>.Instance.poiData.subContentId ) );

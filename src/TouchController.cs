@@ -60,6 +60,11 @@ public class TouchController : PlatformController {
         {
             oneTouch = Input.touches[0];
             twoTouch = Input.touches[1];
+            // A new pinch starts from the fingers' distance apart.
+            if (twoTouch.phase == TouchPhase.Began)
+            {
+                lastScaleDistance = Vector2.Distance(oneTouch.position, twoTouch.position);
+            }
             // Scaling only happens on frames when both fingers are moving.
             if (oneTouch.phase == TouchPhase.Moved && twoTouch.phase == TouchPhase.Moved)
             {

@@ -170,6 +170,8 @@ public class PublicCallsTests : ServerTest
 		Assert.Equal(70, touch.camera.fieldOfView);
 		Pinch(300, 100);
 		Assert.Equal(120, touch.camera.fieldOfView);
+		Pinch(200, 220);
+		Assert.Equal(100, touch.camera.fieldOfView, 3);
 	}
 
 	static void Pinch(float from, float to)
