@@ -30,8 +30,20 @@ public class CachedTextureDownloader : MonoSingleton<CachedTextureDownloader>
         hash1 = strText.Substring(0, strText.Length / 2);
         hash2 = strText.Substring(strText.Length / 2);
 
-        Int64 hashCode = (Int64)hash1.GetHashCode() << 32 | (Int64)hash2.GetHashCode();
+        Int64 hashCode = (Int64)GetStableHashCode(hash1) << 32 | (Int64)GetStableHashCode(hash2);
         return hashCode;
+    }
+
+    // string.GetHashCode changes from run to run on .NET, so a file cached by an earlier run would
+    // never be found again; this hash gives the same name every run.
+    static private int GetStableHashCode(string strText)
+    {
+        int hash = 0;
+        foreach (char c in strText)
+        {
+            hash = unchecked(hash * 31 + c);
+        }
+        return hash;
     }
 
     static public WWW GetCachedWWW(string url)
