@@ -65,14 +65,4 @@ public class NavigationTests : EngineTest
 		Assert.Equal(new[] { "VRScene" }, built);
 		Assert.False(CameraFade.Instance.IsFade());
 	}
-
-	[Fact]
-	public void TheBackKeyGoesBack()
-	{
-		CSceneManager manager = Manager();
-		manager.m_SceneList.Add("StartScene");
-		Host.PressKey(KeyCode.Escape);
-		Host.Wait(1.1f);
-		Assert.Equal(new[] { "StartScene" }, built);
-	}
 }

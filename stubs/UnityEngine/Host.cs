@@ -1,4 +1,4 @@
-// Stand-in for Unity's player loop: Host is what the player and the tests drive (notes/HOST_API.md);
+// Stand-in for Unity's player loop: Host is what the player and the tests drive;
 // Engine keeps the live objects, runs the frame, the messages, the coroutines and scene loads.
 using System;
 using System.Collections;
