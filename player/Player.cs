@@ -63,13 +63,14 @@ public class Player
     {
         switch (cmd)
         {
-            case "wait": Host.Wait(F(a, 0)); return "time " + Time.time.ToString("0.00", CultureInfo.InvariantCulture);
-            case "frames": Host.Frames((int)F(a, 0)); return "time " + Time.time.ToString("0.00", CultureInfo.InvariantCulture);
+            case "wait": case "frames":
+                if (cmd == "wait") Host.Wait(F(a, 0)); else Host.Frames((int)F(a, 0));
+                return "time " + Time.time.ToString("0.00", CultureInfo.InvariantCulture);
             case "show": return Show().TrimEnd();
             case "click":
                 {
                     var go = Tap(Need(rest));
-                    Touching(go, Vector2.zero);
+                    Touching(Vector2.zero);
                     go.SendMessage("OnClick", null, SendMessageOptions.RequireReceiver);
                     Host.Frame();
                     return "clicked " + Path(go);
@@ -87,12 +88,10 @@ public class Player
                     var go = Tap(a[0]);
                     var d = new Vector2(F(a, 1), a.Length > 2 ? F(a, 2) : 0);
                     Host.SetMouse(Centre, true);
-                    Touching(go, Vector2.zero);
+                    Touching(Vector2.zero);
                     go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
                     Host.Frame();
-                    Host.SetTouches(new Touch { position = Centre + d, deltaPosition = d, phase = TouchPhase.Moved });
-                    Touching(go, d);
-                    go.SendMessage("OnDrag", d, SendMessageOptions.DontRequireReceiver);
+                    Drag(go, d);
                     go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
                     Host.Frame();
                     return "swiped " + Path(go) + " by " + d;
@@ -101,14 +100,12 @@ public class Player
                 {
                     var go = Tap(a[0]);
                     var d = new Vector2(F(a, 1), F(a, 2));
-                    Host.SetTouches(new Touch { position = Centre + d, deltaPosition = d, phase = TouchPhase.Moved });
-                    Touching(go, d);
-                    go.SendMessage("OnDrag", d, SendMessageOptions.DontRequireReceiver);
+                    Drag(go, d);
                     Host.Frame();
                     return "dragged " + Path(go) + " by " + d;
                 }
             case "tap":
-                Host.SetTouches(new Touch { position = new Vector2(F(a, 0), F(a, 1)), phase = TouchPhase.Began, tapCount = 1 });
+                Host.SetTouches(new Touch { position = new Vector2(F(a, 0), F(a, 1)), phase = TouchPhase.Began });
                 Host.Frame();
                 return "tapped " + a[0] + "," + a[1];
             case "type":
@@ -171,8 +168,15 @@ public class Player
 
     static GameObject Tap(string name) { Allowed(); return Find(name) ?? throw new Exception("no active object " + name); }
 
-    static void Touching(GameObject go, Vector2 delta) =>
-        UICamera.currentTouch = new UICamera.MouseOrTouch { pos = Centre + delta, delta = delta, totalDelta = delta, current = go, pressed = go };
+    static void Touching(Vector2 delta) => UICamera.currentTouch = new UICamera.MouseOrTouch { delta = delta };
+
+    // One finger moved by d over go: the touch, then OnDrag.
+    static void Drag(GameObject go, Vector2 d)
+    {
+        Host.SetTouches(new Touch { position = Centre + d, deltaPosition = d, phase = TouchPhase.Moved });
+        Touching(d);
+        go.SendMessage("OnDrag", d, SendMessageOptions.DontRequireReceiver);
+    }
 
     // An active object by path (a/b/c from a root, or ending a path), else by name, breadth-first;
     // NAME#i is the i-th (from 0) of the objects that NAME matches.
@@ -240,7 +244,7 @@ public class Player
         Touch T(int id, float dist, float prev, TouchPhase ph)
         {
             float s = id == 0 ? -0.5f : 0.5f;
-            return new Touch { fingerId = id, position = Centre + new Vector2(s * dist, 0), deltaPosition = new Vector2(s * (dist - prev), 0), phase = ph };
+            return new Touch { position = Centre + new Vector2(s * dist, 0), deltaPosition = new Vector2(s * (dist - prev), 0), phase = ph };
         }
         Host.SetTouches(T(0, from, from, TouchPhase.Began), T(1, from, from, TouchPhase.Began));
         Host.Frame();

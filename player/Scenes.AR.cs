@@ -1,5 +1,5 @@
-// Stands in for the AR scenes' files (ARScene, ARModelShowScene, WebSiteScene, Vuforia-1-About):
-// the AR camera, the cloud recognition and its image target, and the web page scene.
+// Stands in for the AR scenes' files (ARScene, ARModelShowScene, WebSiteScene; Vuforia-1-About is the
+// builder's empty scene): the AR camera, the cloud recognition and its image target, and the web page scene.
 using UnityEngine;
 using Vuforia;
 
@@ -40,7 +40,5 @@ public static partial class Scenes
         Add("WebSiteScene", typeof(WebSiteOpen), typeof(ExitScene));
         R("WebSiteOpen.webViewObject", new Rule { Skip = true });
         foreach (var f in new[] { "m_Circle", "m_ProgressLabel" }) R("ExitScene." + f, new Rule { Under = "m_WaitingBar" });
-
-        All["Vuforia-1-About"] = new Scene();
     }
 }

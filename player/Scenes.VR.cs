@@ -22,7 +22,7 @@ public static partial class Scenes
         R("CVRInfoScene.fingerBtn", new Rule { Add = T(typeof(UISprite)) });
         R("CVRInfoScene.videoPanel", new Rule { Off = true });
         R("CVRInfoScene.imageBtn", new Rule { Off = true });   // shown once the gallery's list says so
-        foreach (var f in new[] { "downloadPanel", "confirmPanel", "videoProgress" }) R("CVRInfoScene." + f, new Rule { Under = "videoPanel" });
+        foreach (var f in new[] { "confirmPanel", "videoProgress" }) R("CVRInfoScene." + f, new Rule { Under = "videoPanel" });
         R("CVRInfoScene.downloadPanel", new Rule { Under = "videoPanel", Off = true });
         R("CVRInfoScene.videoCtrl", new Rule { Off = true });
         R("CVRInfoScene.m_Www", new Rule { Skip = true });
@@ -67,7 +67,7 @@ public static partial class Scenes
 
         Add("EventScene", typeof(CEventScene));
         R("CEventDataItem.m_Texture", new Rule { Kids = new[] { ("description", typeof(UILabel)) } });
-        foreach (var f in new[] { "m_Circle" }) R("CEventDataItem." + f, new Rule { Under = "m_WaitingBar" });
+        R("CEventDataItem.m_Circle", new Rule { Under = "m_WaitingBar" });
 
         Add("ImageShowScene", typeof(ImageShowScene));
         R("ImageShowScene.scrollView", new Rule { Add = T(typeof(UIScrollView)) });

@@ -50,10 +50,7 @@ namespace ContentServer
 			return url;
 		}
 
-		public void Stop() => listener.Close();
-
 		public int ViewCount(string id) { lock (Content) return (int)Vr(id)["viewCount"]; }
-		public int LikeCount(string id) { lock (Content) return (int)Vr(id)["likeCount"]; }
 		public IEnumerable<string> Payments(string device)
 		{
 			lock (Content) return PaidIds(device).ToList();
@@ -167,7 +164,7 @@ namespace ContentServer
 				case "AddPayData":
 					Content["payments"].AsArray().Add(new JsonObject { ["device"] = Arg(0), ["vrID"] = int.Parse(Arg(1)) });
 					Console.WriteLine("payment: device " + Arg(0) + " paid VR " + Arg(1));
-					return Wrap(PaidIds(Arg(0)).Select(id => new JsonObject { ["vrID"] = int.Parse(id) }));
+					goto case "GetPayData";
 				case "IncViewCount":
 				case "IncLikeCount":
 					var vr = Vr(Arg(0));

@@ -5,7 +5,7 @@ using UnityEngine;
 
 public class MediaPlayerCtrl : MonoBehaviour
 {
-	public enum MEDIAPLAYER_STATE { NOT_READY, READY, END, PLAYING, PAUSED, STOPPED, ERROR }
+	public enum MEDIAPLAYER_STATE { NOT_READY, PLAYING, PAUSED, ERROR }
 	public delegate void VideoFirstFrameReady();
 
 	public string m_strFileName;
@@ -26,7 +26,7 @@ public class MediaPlayerCtrl : MonoBehaviour
 
 	public void Play()
 	{
-		if (state == MEDIAPLAYER_STATE.READY || state == MEDIAPLAYER_STATE.PAUSED) state = MEDIAPLAYER_STATE.PLAYING;
+		if (state == MEDIAPLAYER_STATE.PAUSED) state = MEDIAPLAYER_STATE.PLAYING;
 	}
 
 	public void Pause()

@@ -37,20 +37,17 @@ public abstract class UIRect : MonoBehaviour
 
 public class UIWidget : UIRect
 {
-	public enum AspectRatioSource { Free, BasedOnWidth, BasedOnHeight }
+	public enum AspectRatioSource { Free }
 
 	public AspectRatioSource keepAspectRatio = AspectRatioSource.Free;
 	public float aspectRatio = 1f;
 	public Color color = Color.white;
-	public int depth;
 	[SerializeField] protected int mWidth = 100, mHeight = 100;
 
 	public int width { get => mWidth; set => mWidth = value; }
 	public int height { get => mHeight; set => mHeight = value; }
 	public Vector2 localSize => new Vector2(mWidth, mHeight);
 	public override float alpha { get => color.a; set => color.a = value; }
-
-	public virtual void MakePixelPerfect() { }
 }
 
 public class UILabel : UIWidget
@@ -74,7 +71,7 @@ public class UITexture : UIWidget
 	public float fillAmount { get => mFillAmount; set => mFillAmount = Mathf.Clamp01(value); }
 
 	// The widget takes the texture's size.
-	public override void MakePixelPerfect()
+	public void MakePixelPerfect()
 	{
 		if (!mainTexture) return;
 		mWidth = mainTexture.width;
@@ -90,15 +87,13 @@ public class UISprite : UIWidget
 public class UIPanel : UIRect
 {
 	[SerializeField] protected float mAlpha = 1f;
-	public int depth;
 	public Vector2 clipOffset;
-	// x, y: centre; z, w: size. A zero size means none was set: the region is the screen.
-	public Vector4 baseClipRegion;
 
 	public override float alpha { get => mAlpha; set => mAlpha = Mathf.Clamp01(value); }
-	public float width => baseClipRegion.z > 0 ? baseClipRegion.z : Screen.width;
-	public float height => baseClipRegion.w > 0 ? baseClipRegion.w : Screen.height;
-	public Vector4 finalClipRegion => new Vector4(baseClipRegion.x + clipOffset.x, baseClipRegion.y + clipOffset.y, width, height);
+	// No clip region is set: the region is the screen, centred on the panel, moved by clipOffset.
+	public float width => Screen.width;
+	public float height => Screen.height;
+	public Vector4 finalClipRegion => new Vector4(clipOffset.x, clipOffset.y, width, height);
 }
 
 public class UIRoot : MonoBehaviour { }
@@ -147,8 +142,7 @@ public class UICamera : MonoBehaviour
 	// The touch being handled; the host sets it before it sends OnPress/OnDrag/OnClick.
 	public class MouseOrTouch
 	{
-		public Vector2 pos, delta, totalDelta;
-		public GameObject current, pressed;
+		public Vector2 delta;
 	}
 
 	public static BetterList<UICamera> list = new BetterList<UICamera>();

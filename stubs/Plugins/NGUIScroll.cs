@@ -1,6 +1,5 @@
 // Stand-in for NGUI's scrolling and layout: UIScrollView, UICenterOnChild, UIGrid, UITable.
 // Moving a scroll view shifts its transform one way and its panel's clip offset the other, as NGUI does.
-using System.Collections.Generic;
 using UnityEngine;
 
 [RequireComponent(typeof(UIPanel))]
@@ -70,8 +69,6 @@ public class UIScrollView : MonoBehaviour
 
 public class UICenterOnChild : MonoBehaviour
 {
-	public GameObject centeredObject { get; private set; }
-
 	// Moves the scroll view at once so that target sits at the centre of its panel.
 	public void CenterOn(Transform target)
 	{
@@ -80,7 +77,6 @@ public class UICenterOnChild : MonoBehaviour
 		var clip = sv.panel.finalClipRegion;
 		var p = sv.transform.InverseTransformPoint(target.position);
 		sv.MoveRelative(new Vector3(clip.x - p.x, clip.y - p.y, 0));
-		centeredObject = target.gameObject;
 	}
 }
 
@@ -89,37 +85,20 @@ public class UIGrid : MonoBehaviour
 	public enum Arrangement { Horizontal, Vertical }
 
 	public Arrangement arrangement = Arrangement.Horizontal;
-	public int maxPerLine;
 	public float cellWidth = 200f, cellHeight = 200f;
-	public bool hideInactive = true;
 
 	protected void Start() => Reposition();
 
-	List<Transform> Children()
-	{
-		var list = new List<Transform>();
-		foreach (Transform t in transform)
-			if (!hideInactive || t.gameObject.activeSelf) list.Add(t);
-		return list;
-	}
-
-	public Transform GetChild(int index)
-	{
-		var list = Children();
-		return index < list.Count ? list[index] : null;
-	}
-
-	// Cells from the grid's origin rightwards and downwards; maxPerLine cells a line (0: one line).
+	// The active children in one line of cells from the grid's origin, rightwards or downwards.
 	public void Reposition()
 	{
-		int x = 0, y = 0;
-		foreach (var t in Children())
+		int i = 0;
+		foreach (Transform t in transform)
 		{
+			if (!t.gameObject.activeSelf) continue;
 			float z = t.localPosition.z;
-			t.localPosition = arrangement == Arrangement.Horizontal
-				? new Vector3(cellWidth * x, -cellHeight * y, z)
-				: new Vector3(cellWidth * y, -cellHeight * x, z);
-			if (++x >= maxPerLine && maxPerLine > 0) { x = 0; y++; }
+			t.localPosition = arrangement == Arrangement.Horizontal ? new Vector3(cellWidth * i, 0, z) : new Vector3(0, -cellHeight * i, z);
+			i++;
 		}
 	}
 }

@@ -1,20 +1,15 @@
 // Stand-in for NGUI's tweens: UITweener, TweenAlpha, TweenPosition, UIPlayTween. A tween runs in
-// Update after its delay, over its duration by Time.deltaTime (0 is at once), then disables itself.
+// Update over its duration by Time.deltaTime (0 is at once), then disables itself.
 using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
 {
-	public float delay, duration = 1f;
-	public int tweenGroup;
+	public float duration = 1f;
 	[SerializeField] protected bool mForward = true;
 	[SerializeField] protected float mFactor;
-	bool mStarted;
-	float mStartTime;
 
 	protected void Update()
 	{
-		if (!mStarted) { mStarted = true; mStartTime = Time.time + delay; }
-		if (Time.time < mStartTime) return;
 		float step = duration > 0 ? Time.deltaTime / duration : 1f;
 		mFactor = Mathf.Clamp01(mFactor + (mForward ? step : -step));
 		Sample(mFactor);
@@ -24,13 +19,12 @@ public abstract class UITweener : MonoBehaviour
 	public void Play(bool forward)
 	{
 		mForward = forward;
-		if (!enabled) { enabled = true; mStarted = false; }
+		enabled = true;
 		Update();
 	}
 
 	public void ResetToBeginning()
 	{
-		mStarted = false;
 		mFactor = mForward ? 0f : 1f;
 		Sample(mFactor);
 	}
@@ -42,7 +36,6 @@ public abstract class UITweener : MonoBehaviour
 	public static T Begin<T>(GameObject go, float duration) where T : UITweener
 	{
 		var comp = go.GetComponent<T>() ?? go.AddComponent<T>();
-		comp.mStarted = false;
 		comp.mForward = true;
 		comp.mFactor = 0;
 		comp.duration = duration;
@@ -92,16 +85,9 @@ public class TweenPosition : UITweener
 
 public class UIPlayTween : MonoBehaviour
 {
-	public GameObject tweenTarget;
-	public int tweenGroup;
-	public bool includeChildren;
-
-	// Plays the target's tweens of this group forward or backward.
+	// Plays the object's tweens forward or backward.
 	public void Play(bool forward)
 	{
-		var go = tweenTarget ? tweenTarget : gameObject;
-		var tweens = includeChildren ? go.GetComponentsInChildren<UITweener>(true) : go.GetComponents<UITweener>();
-		foreach (var tw in tweens)
-			if (tw.tweenGroup == tweenGroup) tw.Play(forward);
+		foreach (var tw in GetComponents<UITweener>()) tw.Play(forward);
 	}
 }

@@ -109,21 +109,18 @@ namespace Vuforia
 	public interface ICloudRecoEventHandler
 	{
 		void OnInitialized();
-		void OnInitError(TargetFinder.InitState initError);
-		void OnUpdateError(TargetFinder.UpdateState updateError);
 		void OnStateChanged(bool scanning);
 		void OnNewSearchResult(TargetFinder.TargetSearchResult targetSearchResult);
 	}
 
 	public abstract class TrackableBehaviour : MonoBehaviour
 	{
-		public enum Status { NOT_FOUND = -1, UNKNOWN, UNDEFINED, DETECTED, TRACKED, EXTENDED_TRACKED }
+		public enum Status { NOT_FOUND = -1, UNKNOWN, DETECTED, TRACKED, EXTENDED_TRACKED }
 
-		[SerializeField] protected string mTrackableName = "";
 		Status mStatus = Status.UNKNOWN;
 		readonly List<ITrackableEventHandler> handlers = new List<ITrackableEventHandler>();
 
-		public string TrackableName { get => mTrackableName; internal set => mTrackableName = value; }
+		public string TrackableName { get; internal set; } = "";
 		public Status CurrentStatus => mStatus;
 
 		// As in Vuforia, a new handler hears the current status at once (from UNKNOWN).

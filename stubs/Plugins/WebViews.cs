@@ -1,5 +1,5 @@
-// Stand-in for the web view plug-ins WebViewObject and SmartWebViewer: no page is rendered; they
-// keep and print the address and the visibility.
+// Stand-in for the web view plug-ins WebViewObject and SmartWebViewer: no page is rendered;
+// WebViewObject keeps and prints the address and the visibility, SmartWebViewer prints its closing.
 using System;
 using UnityEngine;
 
@@ -7,10 +7,7 @@ public class WebViewObject : MonoBehaviour
 {
 	public string Url { get; private set; }
 	public bool Visible { get; private set; }
-	public int MarginLeft { get; private set; }
 	public int MarginTop { get; private set; }
-	public int MarginRight { get; private set; }
-	public int MarginBottom { get; private set; }
 
 	// No page runs, so the page's JavaScript never calls cb.
 	public void Init(Action<string> cb, bool transparent = false) { }
@@ -21,10 +18,7 @@ public class WebViewObject : MonoBehaviour
 		Host.Log("webview: load " + url);
 	}
 
-	public void SetMargins(int left, int top, int right, int bottom)
-	{
-		MarginLeft = left; MarginTop = top; MarginRight = right; MarginBottom = bottom;
-	}
+	public void SetMargins(int left, int top, int right, int bottom) => MarginTop = top;
 
 	public void SetVisibility(bool visibility)
 	{
@@ -37,11 +31,5 @@ public class WebViewObject : MonoBehaviour
 
 public class SmartWebViewer : MonoBehaviour
 {
-	public bool Visible { get; private set; }
-
-	public void CloseWebView()
-	{
-		Visible = false;
-		Host.Log("webview: closed");
-	}
+	public void CloseWebView() => Host.Log("webview: closed");
 }

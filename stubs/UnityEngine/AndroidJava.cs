@@ -26,10 +26,8 @@ namespace UnityEngine
         static string Args(object[] args) => "(" + string.Join(", ", args.Select(a => a ?? "null")) + ")";
 
         public void Call(string methodName, params object[] args) => Answer<object>(methodName, Args(args));
-        public T Call<T>(string methodName, params object[] args) => Answer<T>(methodName, Args(args));
         public void CallStatic(string methodName, params object[] args) => Answer<object>(methodName, Args(args));
         public T CallStatic<T>(string methodName, params object[] args) => Answer<T>(methodName, Args(args));
-        public T Get<T>(string fieldName) => Answer<T>(fieldName, "");
         public T GetStatic<T>(string fieldName) => Answer<T>(fieldName, "");
     }
 

@@ -35,14 +35,8 @@ namespace UnityEngine
 
         public Object mainAsset => Load(entries[0].Key);
 
-        public Object LoadAsset(string name) => LoadAsset(name, typeof(GameObject));
-
-        public Object LoadAsset(string name, Type type) =>
-            type.IsAssignableFrom(typeof(GameObject)) ? Load(name) : null;
-
-        public AssetBundleRequest LoadAssetAsync(string name) => new AssetBundleRequest(LoadAsset(name));
-
-        public AssetBundleRequest LoadAssetAsync(string name, Type type) => new AssetBundleRequest(LoadAsset(name, type));
+        public AssetBundleRequest LoadAssetAsync(string name, Type type) =>
+            new AssetBundleRequest(type.IsAssignableFrom(typeof(GameObject)) ? Load(name) : null);
 
         // The asset as a template like a prefab: active but outside the scene (Instantiate makes the live copy).
         GameObject Load(string name)
@@ -76,7 +70,6 @@ namespace UnityEngine
         {
             this.asset = asset;
             isDone = true;
-            progress = 1f;
         }
     }
 

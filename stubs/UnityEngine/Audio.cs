@@ -21,12 +21,10 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public bool loop;
         public bool mute;
-        public float volume = 1f;
         bool playing;
 
-        // Playing from Play until Stop or Pause.
+        // Playing from Play until Stop.
         public bool isPlaying => playing && clip != null;
 
         // Starts the clip from its beginning; a clip that is not loaded yet does not start.
@@ -36,8 +34,6 @@ namespace UnityEngine
         }
 
         public void Stop() => playing = false;
-
-        public void Pause() => playing = false;
 
         // Not kept as play state; printed so a user hears it.
         public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);

@@ -11,13 +11,12 @@ namespace UnityEngine
         public const float Step = 1f / 60;
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float realtimeSinceStartup => time;
         public static int frameCount { get; private set; }
         internal static void Advance() { frameCount++; time = frameCount * Step; deltaTime = Step; }
         internal static void Reset() { frameCount = 0; time = 0; deltaTime = 0; }
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Ended }
 
     public struct Touch
     {
@@ -25,10 +24,9 @@ namespace UnityEngine
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
-    public enum KeyCode { None = 0, Escape = 27 }
+    public enum KeyCode { Escape = 27 }
 
     public class Gyroscope
     {
@@ -46,7 +44,6 @@ namespace UnityEngine
         public static DeviceOrientation deviceOrientation { get; internal set; } = DeviceOrientation.Portrait;
 
         public static bool GetKeyDown(KeyCode key) => keys.Contains(key);
-        public static bool GetKey(KeyCode key) => keys.Contains(key);
         public static bool GetMouseButtonDown(int button) => button == 0 && mouseDown;
         public static bool GetMouseButton(int button) => button == 0 && mouseHeld;
         public static int touchCount => touchList.Length;
@@ -55,12 +52,12 @@ namespace UnityEngine
 
         internal static void SetTouches(Touch[] t)
         {
-            touchList = t ?? new Touch[0];
+            touchList = t;
             if (touchList.Length == 0) return;
             var p = touchList[0].phase;
             mousePosition = touchList[0].position;
             mouseDown = p == TouchPhase.Began;
-            mouseHeld = p != TouchPhase.Ended && p != TouchPhase.Canceled;
+            mouseHeld = p != TouchPhase.Ended;
         }
         internal static void EndFrame() { keys.Clear(); touchList = new Touch[0]; mouseDown = mouseHeld = false; }
         internal static void Reset()
@@ -72,19 +69,18 @@ namespace UnityEngine
         }
     }
 
-    public enum DeviceOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, FaceUp, FaceDown }
-    public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
-    public static class SleepTimeout { public const int NeverSleep = -1, SystemSetting = -2; }
+    public enum DeviceOrientation { Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight }
+    public enum ScreenOrientation { Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight }
+    public static class SleepTimeout { public const int NeverSleep = -1; }
 
     public static class Screen
     {
         static int shortSide = 640, longSide = 1136;
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
-        static bool Landscape => orientation == ScreenOrientation.LandscapeLeft || orientation == ScreenOrientation.LandscapeRight
-            || orientation == ScreenOrientation.AutoRotation && FromDevice(Input.deviceOrientation) >= ScreenOrientation.LandscapeLeft;
+        static bool Landscape => orientation >= ScreenOrientation.LandscapeLeft;
         public static int width => Landscape ? longSide : shortSide;
         public static int height => Landscape ? shortSide : longSide;
-        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+        public static int sleepTimeout { get; set; }
         public static void SetResolution(int w, int h, bool fullscreen)
         {
             shortSide = System.Math.Min(w, h);
@@ -101,11 +97,10 @@ namespace UnityEngine
         {
             shortSide = 640; longSide = 1136;
             orientation = ScreenOrientation.Portrait;
-            sleepTimeout = SleepTimeout.SystemSetting;
         }
     }
 
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, IPhonePlayer = 8, Android = 11 }
 
     public static class Application
     {
@@ -113,14 +108,12 @@ namespace UnityEngine
         public static string version => "1.0.0";
         public static string persistentDataPath => Folder("persistent");
         public static string streamingAssetsPath => Folder("StreamingAssets");
-        public static string dataPath => Folder("data");
         static string Folder(string name)
         {
             string p = Path.GetFullPath(Path.Combine(Host.DeviceFolder, name));
             Directory.CreateDirectory(p);
             return p;
         }
-        public static string loadedLevelName => Host.SceneName;
         public static bool HasProLicense() => false;
         public static void OpenURL(string url) => Host.Log("OpenURL: " + url);
         public static void Quit() { Host.QuitRequested = true; Host.Log("Application.Quit"); }
@@ -135,7 +128,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Host.Log(message?.ToString() ?? "Null");
-        public static void LogWarning(object message) => Host.Log("Warning: " + (message?.ToString() ?? "Null"));
         public static void LogError(object message) => Host.Log("Error: " + (message?.ToString() ?? "Null"));
     }
 }

@@ -80,7 +80,7 @@ namespace UnityEngine
             Host.SceneBuilder?.Invoke(name);
             var op = pendingOp;
             pendingOp = null;
-            if (op != null) { op.progress = 1; op.isDone = true; }
+            if (op != null) op.isDone = true;
         }
 
         internal static void Reset()
@@ -114,7 +114,7 @@ namespace UnityEngine
                 {
                     if (b.started || !b.live) continue;
                     b.started = true;
-                    if (Call(b, "Start") is IEnumerator e) StartCoroutine(b, e, "Start");
+                    if (Call(b, "Start") is IEnumerator e) StartCoroutine(b, e);
                 }
             }
         }
@@ -132,7 +132,7 @@ namespace UnityEngine
                     bool on = go.activeInHierarchy && b.enabled && b.awoken && !b.destroyed;
                     if (on != b.live) { b.live = on; if (b is MonoBehaviour mb) Call(mb, on ? "OnEnable" : "OnDisable"); }
                 }
-                if (!go.activeInHierarchy && c is MonoBehaviour s) StopCoroutines(s, x => true);
+                if (!go.activeInHierarchy && c is MonoBehaviour s) StopCoroutines(s);
             }
             if (deep) foreach (var ch in go.transform.children.ToArray()) Refresh(ch.gameObject);
         }
@@ -175,7 +175,7 @@ namespace UnityEngine
             if (c.destroyed) return;
             if (c is MonoBehaviour m)
             {
-                StopCoroutines(m, x => true);
+                StopCoroutines(m);
                 if (c.awoken) Call(m, "OnDestroy");
             }
             c.destroyed = true;
@@ -202,14 +202,13 @@ namespace UnityEngine
             return methods[(type, name, args, exact)] = m ?? other;
         }
         static object Call(MonoBehaviour b, string name) => Method(b.GetType(), name, 0, true) is MethodInfo m ? Invoke(b, m, null) : null;
-        internal static object Invoke(object target, MethodInfo m, object[] args)
+        internal static object Invoke(object target, MethodInfo m, object value)
         {
-            if (args == null && m.GetParameters().Length == 1) args = new object[] { null };
-            try { return m.Invoke(target, BindingFlags.DoNotWrapExceptions, null, args, null); }
+            try { return m.Invoke(target, BindingFlags.DoNotWrapExceptions, null, m.GetParameters().Length == 1 ? new[] { value } : null, null); }
             catch (Exception e) { Host.Exceptions++; Host.Log(e.ToString()); return null; }
         }
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string method)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) return null;
             if (owner.go == null || !owner.go.activeInHierarchy)
@@ -217,7 +216,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var c = new Coroutine { owner = owner, method = method, root = routine };
+            var c = new Coroutine { owner = owner };
             c.routines.Push(routine);
             coroutines.Add(c);
             Step(c);
@@ -264,20 +263,16 @@ namespace UnityEngine
                 if (!c.done && (c.waitOn is WaitForEndOfFrame) == endOfFrame && (endOfFrame || Ready(c))) Step(c);
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, Func<Coroutine, bool> which)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
-            foreach (var c in coroutines.ToArray()) if (c.owner == (object)owner && which(c)) End(c);
+            foreach (var c in coroutines.ToArray()) if (c.owner == (object)owner) End(c);
         }
 
         internal static void Track(object wait) => waits.Add(wait);
         // A download or load that is not done yet (the host lets real time pass for it).
         internal static bool IoPending()
         {
-            waits.RemoveAll(w =>
-            {
-                try { return w is AsyncOperation a ? a.isDone : !((CustomYieldInstruction)w).keepWaiting; }
-                catch (Exception) { return true; }
-            });
+            waits.RemoveAll(w => w is AsyncOperation a ? a.isDone : !((CustomYieldInstruction)w).keepWaiting);
             return waits.Count > 0;
         }
     }

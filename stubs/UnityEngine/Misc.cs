@@ -12,14 +12,10 @@ namespace UnityEngine
         public static void DrawTexture(Rect position, Texture image) { }
     }
 
-    public class GUIText : Behaviour
-    {
-        public string text = "";
-    }
+    public class GUIText : Behaviour { }
 
     public static class Resources
     {
-        public static Object Load(string path) => null;
         public static Object Load(string path, Type type) => null;
         public static T Load<T>(string path) where T : Object => null;
     }
@@ -32,9 +28,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1;
+        public Type m_Type0;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
     }
 }
 
@@ -55,8 +50,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> calls = new List<UnityAction>();
         public void AddListener(UnityAction call) => calls.Add(call);
-        public void RemoveListener(UnityAction call) => calls.Remove(call);
-        public void RemoveAllListeners() => calls.Clear();
         public void Invoke() { foreach (var c in calls.ToArray()) c(); }
     }
 }

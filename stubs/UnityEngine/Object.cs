@@ -16,7 +16,6 @@ namespace UnityEngine
         internal bool destroyed;
 
         public virtual string name { get => objName; set => objName = value; }
-        public int GetInstanceID() => id;
         public override string ToString() => name + " (" + GetType().FullName + ")";
 
         static bool Alive(Object o) => !ReferenceEquals(o, null) && !o.destroyed;
@@ -47,7 +46,6 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, null, null);
         public static Object Instantiate(Object original) => Clone(original, null, null, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, position, rotation, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, position, rotation, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, null, null, parent);
 
@@ -84,16 +82,14 @@ namespace UnityEngine
         public GameObject gameObject => go;
         public Transform transform => go?.transform;
         public override string name { get => go?.name; set { if (go != null) go.name = value; } }
-        public string tag { get => go.tag; set => go.tag = value; }
+        public string tag => go.tag;
 
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type type) => go.GetComponent(type);
         public T[] GetComponents<T>() => go.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
         public void SendMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.SendMessage(method, value, options);
-        public void SendMessage(string method, SendMessageOptions options) => go.SendMessage(method, null, options);
     }
 
     public class Behaviour : Component
@@ -107,17 +103,14 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal bool started;
-        public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine, null);
+        public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
         public Coroutine StartCoroutine(string methodName, object value = null)
         {
             var m = Engine.Method(GetType(), methodName, value != null ? 1 : 0);
             if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-            return Engine.StartCoroutine(this, (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null), methodName);
+            return Engine.StartCoroutine(this, (IEnumerator)Engine.Invoke(this, m, value));
         }
-        public void StopCoroutine(Coroutine c) => Engine.StopCoroutines(this, x => x == c);
-        public void StopCoroutine(IEnumerator e) => Engine.StopCoroutines(this, x => x.root == e);
-        public void StopCoroutine(string methodName) => Engine.StopCoroutines(this, x => x.method == methodName);
-        public void StopAllCoroutines() => Engine.StopCoroutines(this, x => true);
+        public void StopAllCoroutines() => Engine.StopCoroutines(this);
     }
 
     public class GameObject : Object
@@ -129,7 +122,6 @@ namespace UnityEngine
         public Transform transform { get; }
         public GameObject gameObject => this;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
@@ -154,8 +146,7 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var req in new[] { r.m_Type0, r.m_Type1 })
-                    if (req != null && GetComponent(req) == null) AddComponent(req);
+                if (GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
             var c = (Component)Activator.CreateInstance(type, true);
             c.go = this;
             components.Add(c);
@@ -167,7 +158,6 @@ namespace UnityEngine
         public T GetComponent<T>() => Live.OfType<T>().FirstOrDefault();
         public Component GetComponent(Type type) => Live.FirstOrDefault(type.IsInstanceOfType);
         public T[] GetComponents<T>() => Live.OfType<T>().ToArray();
-        public Component[] GetComponents(Type type) => Live.Where(type.IsInstanceOfType).ToArray();
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => Tree(includeInactive).SelectMany(g => g.Live.OfType<T>()).ToArray();
         public T GetComponentInParent<T>()
@@ -192,11 +182,10 @@ namespace UnityEngine
                 var m = Engine.Method(c.GetType(), method, value != null ? 1 : 0);
                 if (m == null) continue;
                 got = true;
-                Engine.Invoke(c, m, m.GetParameters().Length == 1 ? new[] { value } : null);
+                Engine.Invoke(c, m, value);
             }
             if (!got && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + method + " has no receiver!");
         }
-        public void SendMessage(string method, SendMessageOptions options) => SendMessage(method, null, options);
 
         public static GameObject Find(string name)
         {
@@ -233,14 +222,10 @@ namespace UnityEngine
     {
         public AsyncOperation() { Engine.Track(this); }
         public bool isDone { get; internal set; }
-        public float progress { get; internal set; }
-        public bool allowSceneActivation { get; set; } = true;
     }
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
-        internal string method;
-        internal IEnumerator root;
         internal readonly Stack<IEnumerator> routines = new Stack<IEnumerator>();
         internal object waitOn;      // what the last yield returned
         internal float resumeAt;     // WaitForSeconds

@@ -8,15 +8,11 @@ namespace UnityEngine
     {
         public Vector3 origin, direction;
         public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-        public Vector3 GetPoint(float distance) => origin + direction * distance;
     }
 
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
-        public Transform transform => collider?.transform;
-        public Vector3 point { get; internal set; }
-        public float distance { get; internal set; }
     }
 
     public class Collider : Component
@@ -60,7 +56,7 @@ namespace UnityEngine
             {
                 if (!b.enabled || (layerMask & (1 << b.gameObject.layer)) == 0) continue;
                 float d = b.Hit(ray);
-                if (d >= 0 && d <= best) { best = d; hit = new RaycastHit { collider = b, point = ray.GetPoint(d), distance = d }; }
+                if (d >= 0 && d <= best) { best = d; hit = new RaycastHit { collider = b }; }
             }
             return hit.collider != null;
         }
@@ -70,10 +66,9 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60, orthographicSize = 5, nearClipPlane = 0.3f, farClipPlane = 1000, depth;
+        public float fieldOfView = 60, orthographicSize = 5, nearClipPlane = 0.3f;
         public bool orthographic;
         public Rect rect = new Rect(0, 0, 1, 1);
-        public int cullingMask = -1;
 
         public static Camera main => Engine.Find(typeof(Camera)).Cast<Camera>().FirstOrDefault(c => c.enabled && c.tag == "MainCamera");
         public Rect pixelRect => new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height);

@@ -1,5 +1,5 @@
 // Stand-in for Unity's Renderer, MeshRenderer, SpriteRenderer and Material: they keep the state the
-// scripts set (material texture, sprite colour, enabled); nothing is drawn.
+// scripts set (material texture, sprite colour); nothing is drawn.
 namespace UnityEngine
 {
     public class Material : Object
@@ -9,15 +9,10 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         public Material sharedMaterial;
 
         // Unity gives each renderer its own copy on first use; one material a renderer here.
-        public Material material
-        {
-            get => sharedMaterial ??= new Material();
-            set => sharedMaterial = value;
-        }
+        public Material material => sharedMaterial ??= new Material();
     }
 
     public class MeshRenderer : Renderer { }

@@ -7,9 +7,9 @@ using StbImageSharp;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
 
-    public enum CubemapFace { Unknown = -1, PositiveX, NegativeX, PositiveY, NegativeY, PositiveZ, NegativeZ }
+    public enum CubemapFace { PositiveX, NegativeX, PositiveY, NegativeY, PositiveZ, NegativeZ }
 
     public class Texture : Object
     {
@@ -56,8 +56,6 @@ namespace UnityEngine
 
         public Color[] GetPixels(int miplevel) => GetPixels();
 
-        public void SetPixels(Color[] colors) => SetPixels(colors, 0);
-
         public void SetPixels(Color[] colors, int miplevel)
         {
             if (colors.Length != pixels.Length)
@@ -85,8 +83,6 @@ namespace UnityEngine
 
         public void Apply() { }
 
-        public void Apply(bool updateMipmaps) { }
-
         static int Wrap(int i, int n) => ((i % n) + n) % n;
 
         static Color Mix(Color a, Color b, float t) =>
@@ -98,18 +94,13 @@ namespace UnityEngine
         readonly Color[][] faces = new Color[6][];
         readonly HashSet<CubemapFace> set = new HashSet<CubemapFace>(), applied = new HashSet<CubemapFace>();
 
-        public TextureFormat format { get; private set; }
-
         public Cubemap(int size, TextureFormat format, bool mipmap)
         {
             width = height = size;
-            this.format = format;
             for (int i = 0; i < 6; i++) faces[i] = new Color[size * size];
         }
 
-        public void SetPixels(Color[] colors, CubemapFace face) => SetPixels(colors, face, 0);
-
-        public void SetPixels(Color[] colors, CubemapFace face, int miplevel)
+        public void SetPixels(Color[] colors, CubemapFace face)
         {
             if (colors.Length != width * width)
                 throw new ArgumentException("Cubemap.SetPixels: array size " + colors.Length + " is not " + width + "x" + width);
@@ -119,12 +110,8 @@ namespace UnityEngine
 
         public Color[] GetPixels(CubemapFace face) => (Color[])faces[(int)face].Clone();
 
-        public Color[] GetPixels(CubemapFace face, int miplevel) => GetPixels(face);
-
         // Like Unity, set pixels become visible with Apply.
         public void Apply() => applied.UnionWith(set);
-
-        public void Apply(bool updateMipmaps) => Apply();
 
         // Not Unity: the faces whose pixels were set and applied (shown), in face order, for the player.
         public IEnumerable<CubemapFace> FacesSet => applied.OrderBy(f => f);

@@ -89,12 +89,6 @@ namespace UnityEngine
             if (space == Space.Self) localRotation = localRotation * q;
             else rotation = q * rotation;
         }
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            var q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
-        }
         // The old overload: about the object's own position, world axis, angle in radians.
         public void RotateAround(Vector3 axis, float angle) => Rotate(axis, angle * Mathf.Rad2Deg, Space.World);
     }

@@ -128,9 +128,7 @@ namespace UnityEngine
             }
         }
 
-        public AudioClip audioClip => GetAudioClip(true);
-
-        public AudioClip GetAudioClip(bool threeD) => GetAudioClip(threeD, false);
+        public AudioClip audioClip => GetAudioClip(true, false);
 
         // The clip is handed out at once and becomes ready to play when the download has finished.
         public AudioClip GetAudioClip(bool threeD, bool stream)
@@ -163,8 +161,6 @@ namespace UnityEngine
         {
             fields.Add(Uri.EscapeDataString(fieldName) + "=" + Uri.EscapeDataString(value ?? ""));
         }
-
-        public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
 
         public byte[] data => Encoding.UTF8.GetBytes(string.Join("&", fields));
     }
