@@ -96,15 +96,14 @@ public class CVR3DLook : MonoSingletonScene<CVR3DLook>
 			
 			m_Obj = Instantiate(fbx) as GameObject;
 			yield return m_Obj;
+
+			m_Obj.transform.SetParent(m_3DItem);
+			m_Obj.transform.localPosition = new Vector3(0, 0, 0);
+			m_Obj.transform.localScale = Vector3.one * 2;
 		}
 
-		// Set even when no bundle loaded, in which case m_Obj stays unassigned and the lines below
-		// depend on it.
+		// Set even when no bundle loaded: the page then stays without a model.
 		m_bLoaded = true;
-
-		m_Obj.transform.SetParent(m_3DItem);
-		m_Obj.transform.localPosition = new Vector3(0, 0, 0);
-		m_Obj.transform.localScale = Vector3.one * 2;
 	}
 
 	public void GoVR3DScene()

@@ -91,10 +91,10 @@ public class ExhibitTests : PlayerTest
 		CVRInfoScene info = ToInfo(1);   // Jade Room: no sign video, no gallery
 		Assert.False(info.fingerBtn.activeSelf);
 		Assert.False(info.imageBtn.activeSelf);
-		Do("call CVRInfoScene.OnClickShowHide", "wait 1.1", "call CVRInfoScene.OnMoveOver");
+		Do("call CVRInfoScene.OnClickShowHide", "wait 1.1");
 		Assert.Equal(-508, info.descriptionPanel.transform.localPosition.y);
 		Assert.Equal(1, info.showHideBtn.localScale.y);
-		Do("call CVRInfoScene.OnClickShowHide", "wait 1.1", "call CVRInfoScene.OnMoveOver");
+		Do("call CVRInfoScene.OnClickShowHide", "wait 1.1");
 		Assert.Equal(-408, info.descriptionPanel.transform.localPosition.y);
 		Assert.Equal(-1, info.showHideBtn.localScale.y);
 
@@ -188,6 +188,30 @@ public class ExhibitTests : PlayerTest
 		Do("call CVR3DLook.GoVR3DScene");
 		WaitFor("VR3DScene");
 		Assert.Null(bundle.mainAsset);
+	}
+
+	[Fact]
+	public void AModelWhoseBundleIsMissingLeavesThePageWithItsTitleAndBackWorks()
+	{
+		JsonObject mirror = server.Content["vr"][0]["items3d"][1].AsObject();
+		mirror["androidFilePath"] = "bundles/none.u3d";
+		try
+		{
+			ToExhibit(1);
+			Do("call CVR3DScene.Go3DScene");
+			WaitFor("3DScene");
+			CVR3DLook look = Live<CVR3DLook>();
+			Until(() => !look.m_WaitingBar.activeSelf);
+			Assert.Equal("Bronze mirror", look.m_Title.text);
+			Assert.Null(look.m_Obj);
+			Assert.Equal(0, Host.Exceptions);
+			Do("call CVR3DLook.GoVR3DScene");
+			WaitFor("VR3DScene");
+		}
+		finally
+		{
+			mirror["androidFilePath"] = "bundles/mirror.u3d";
+		}
 	}
 
 	[Fact]
