@@ -13,12 +13,16 @@ public static partial class Scenes
         R("CVRMenu.grid", new Rule { Under = "m_ScrollView" });
         R("CVRMenu.m_RestorePurchase", new Rule { Add = T(typeof(UISprite)) });
 
-        Add("InfoScene", typeof(CVRInfoScene), typeof(AudioSource));
+        Add("InfoScene", typeof(CVRInfoScene), typeof(AudioSource)).Then = root =>
+        {
+            var info = root.GetComponent<CVRInfoScene>();
+            info.tween.onFinished = info.OnMoveOver;   // the description tween's end flips the arrow
+        };
         R("CVRInfoScene.tween", new Rule { Name = "descriptionPanel" });   // the tween moves the description panel
         R("CVRInfoScene.descriptionPanel", new Rule { On = "descriptionPanel" });
         R("CVRInfoScene.description", new Rule { Under = "descriptionPanel" });
         R("CVRInfoScene.descriptionBg", new Rule { Under = "descriptionPanel" });
-        R("CVRInfoScene.showHideBtn", new Rule { Under = "descriptionPanel" });
+        R("CVRInfoScene.showHideBtn", new Rule { Under = "descriptionPanel", Then = go => go.transform.localScale = new Vector3(1, -1, 1) });   // points down while the description shows
         R("CVRInfoScene.fingerBtn", new Rule { Add = T(typeof(UISprite)) });
         R("CVRInfoScene.videoPanel", new Rule { Off = true });
         R("CVRInfoScene.imageBtn", new Rule { Off = true });   // shown once the gallery's list says so

@@ -7,13 +7,14 @@ public abstract class UITweener : MonoBehaviour
 	public float duration = 1f;
 	[SerializeField] protected bool mForward = true;
 	[SerializeField] protected float mFactor;
+	public System.Action onFinished;   // called when the tween reaches its end (set in the scene)
 
 	protected void Update()
 	{
 		float step = duration > 0 ? Time.deltaTime / duration : 1f;
 		mFactor = Mathf.Clamp01(mFactor + (mForward ? step : -step));
 		Sample(mFactor);
-		if (mFactor == (mForward ? 1f : 0f)) enabled = false;
+		if (mFactor == (mForward ? 1f : 0f)) { enabled = false; onFinished?.Invoke(); }
 	}
 
 	public void Play(bool forward)
