@@ -275,7 +275,9 @@ public class Player
         var s = new StringBuilder();
         var t = g.transform;
         if (N(t.localPosition.x) != "0" || N(t.localPosition.y) != "0") s.Append(" @(" + N(t.localPosition.x) + "," + N(t.localPosition.y) + ")");
-        if (t.localScale.x != 1) s.Append(" x" + N(t.localScale.x));
+        var sc = t.localScale;
+        if (sc.x != sc.y || sc.y != sc.z) s.Append(" x(" + N(sc.x) + "," + N(sc.y) + "," + N(sc.z) + ")");
+        else if (sc.x != 1) s.Append(" x" + N(sc.x));
         var e = t.localEulerAngles;
         // turns about x/y (spinners turn about z, left out)
         if (N(e.x) != "0" || N(e.y) != "0") s.Append(" rot(" + N(e.x) + "," + N(e.y) + "," + N(e.z) + ")");
@@ -283,7 +285,10 @@ public class Player
             switch (c)
             {
                 case UILabel l: s.Append(" \"" + Short(l.text) + "\""); break;
-                case UITexture x: s.Append(x.mainTexture ? " tex " + x.mainTexture.width + "x" + x.mainTexture.height : " tex none"); break;
+                case UITexture x:
+                    s.Append(x.mainTexture ? " tex " + x.mainTexture.width + "x" + x.mainTexture.height : " tex none");
+                    if (x.mainTexture && (x.width != x.mainTexture.width || x.height != x.mainTexture.height)) s.Append(" size " + x.width + "x" + x.height);
+                    break;
                 case UISprite p: if (!string.IsNullOrEmpty(p.spriteName)) s.Append(" sprite " + p.spriteName); break;
                 case AudioSource au: if (au.isPlaying) s.Append(" playing " + au.clip.name + (au.mute ? " (muted)" : "")); break;
                 case UIInput i: s.Append(" input \"" + i.value + "\""); break;
