@@ -276,11 +276,11 @@ public class Player
         var t = g.transform;
         if (N(t.localPosition.x) != "0" || N(t.localPosition.y) != "0") s.Append(" @(" + N(t.localPosition.x) + "," + N(t.localPosition.y) + ")");
         var sc = t.localScale;
-        if (sc.x != sc.y || sc.y != sc.z) s.Append(" x(" + N(sc.x) + "," + N(sc.y) + "," + N(sc.z) + ")");
+        if (sc.x != sc.y || sc.y != sc.z) s.Append(" x" + N(sc));
         else if (sc.x != 1) s.Append(" x" + N(sc.x));
         var e = t.localEulerAngles;
         // turns about x/y (spinners turn about z, left out)
-        if (N(e.x) != "0" || N(e.y) != "0") s.Append(" rot(" + N(e.x) + "," + N(e.y) + "," + N(e.z) + ")");
+        if (N(e.x) != "0" || N(e.y) != "0") s.Append(" rot" + N(e));
         foreach (var c in g.GetComponents<Component>())
             switch (c)
             {
@@ -309,6 +309,7 @@ public class Player
     }
 
     static string Face(CubemapFace f) => (f.ToString().StartsWith("Pos") ? "+" : "-") + f.ToString().Substring(8);
+    static string N(Vector3 v) => "(" + N(v.x) + "," + N(v.y) + "," + N(v.z) + ")";
     static string N(float f) => (Math.Round(f, 1) + 0.0).ToString(CultureInfo.InvariantCulture);
     static string Short(string s)
     {

@@ -37,16 +37,23 @@ public class ExhibitTests : PlayerTest
 		return Live<CVR3DScene>();
 	}
 
+	/// <summary>The page's narration plays the sound, and the page's OnSound mutes it.</summary>
+	AudioSource NarratesThenMutes(Component page, string sound)
+	{
+		AudioSource narration = page.GetComponent<AudioSource>();
+		Until(() => narration.isPlaying);
+		Assert.EndsWith(sound, narration.clip.name);
+		Do("call " + page.GetType().Name + ".OnSound");
+		Assert.True(narration.mute);
+		return narration;
+	}
+
 	[Fact]
 	public void TheInfoPageShowsTheEntryAndLeavingCountsAView()
 	{
 		CVRInfoScene info = ToInfo();
 		Assert.Equal("Ritual bronzes of the Shang and Zhou dynasties.", info.description.text);
-		AudioSource narration = info.GetComponent<AudioSource>();
-		Until(() => narration.isPlaying);
-		Assert.EndsWith("snd/hall.mp3", narration.clip.name);
-		Do("call CVRInfoScene.OnSound");
-		Assert.True(narration.mute);
+		AudioSource narration = NarratesThenMutes(info, "snd/hall.mp3");
 		Do("call CVRInfoScene.OnSound");
 		Assert.False(narration.mute);
 		Assert.Equal("Night at the bronzes", Player.Find("eventPrefab(Clone)/m_Title#1").GetComponent<UILabel>().text);
@@ -145,11 +152,7 @@ public class ExhibitTests : PlayerTest
 		CVR3DScene page = Live<CVR3DScene>();
 		Assert.Equal("A three-legged ritual cauldron.", page.m_Intro.text);
 		Until(() => page.m_Background.mainTexture);
-		AudioSource narration = page.GetComponent<AudioSource>();
-		Until(() => narration.isPlaying);
-		Assert.EndsWith("snd/ding.mp3", narration.clip.name);
-		Do("call CVR3DScene.OnSound");
-		Assert.True(narration.mute);
+		NarratesThenMutes(page, "snd/ding.mp3");
 
 		Do("call CVR3DScene.GoVRScene");
 		WaitFor("VRScene");
