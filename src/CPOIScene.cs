@@ -28,6 +28,7 @@ public class CPOIScene : MonoSingletonScene<CPOIScene>
 	private bool isLoadingMap3 = false;
 	private bool isVoiceOn = true;
 	private bool isShowLanguagePanel = false;
+	private Coroutine initItems;
 
 	void Awake ()
 	{
@@ -78,7 +79,7 @@ public class CPOIScene : MonoSingletonScene<CPOIScene>
 		if (JsonDataRead.Instance.bLoadPOIData && !isItemInit)
 		{
 			title.text = JsonDataRead.Instance.poiData.poiName;
-			StartCoroutine(InitItems());
+			initItems = StartCoroutine(InitItems());
 
 			Debug.Log("=====================--------------开始下载音频");
 			StartCoroutine(DownloadMp3());
@@ -189,7 +190,8 @@ public class CPOIScene : MonoSingletonScene<CPOIScene>
 		audio.clip = www.GetAudioClip(true, true);
 		isMp3Loaded = true;
 		Debug.Log("=====================--------------音频下载好开始播放");
-		audio.Play();
+		if(isVoiceOn)
+			audio.Play();
 		isLoadingMap3 = false;
 	}
 	
@@ -224,7 +226,8 @@ public class CPOIScene : MonoSingletonScene<CPOIScene>
 		if(isItemInit)
 		{
 			// 设置文本为对应语言
-			StartCoroutine(InitItems());
+			StopCoroutine(initItems);   // a build still waiting on a picture stops: one build fills the grid
+			initItems = StartCoroutine(InitItems());
 			
 			//设置声音为当前语言
 			if(!isLoadingMap3)

@@ -177,6 +177,26 @@ public class MoreJobsTests : PlayerTest
 	}
 
 	[Fact]
+	public void ALanguageChosenWhileThePageBuildsAndMutedSoundHold()
+	{
+		Launch();
+		CSceneManager.Instance.poiId = "101";
+		Do("load POIScene");
+		Until(() => Player.Find("poiText(Clone)") != null);   // the first build waits on its picture
+		Do("call CPOIScene.OnLanguageChange English");
+		Until(() => Player.Find("buttons") != null);
+		Do("wait 0.5");
+		Assert.Equal(new[] { "Bronze ding, late Shang.", "It is 80 cm tall." }, Object.FindObjectsOfType<UILabel>().Where(l => l.name == "poiText(Clone)").Select(l => l.text));
+		Assert.Single(Object.FindObjectsOfType<UITexture>().Where(t => t.name == "poiImg(Clone)"));
+
+		AudioSource audio = Live<CPOIScene>().audio;
+		Do("call CPOIScene.OnSoundClick", "call CPOIScene.OnLanguageChange 日本語");
+		Until(() => audio.clip.name.EndsWith("101_jp.mp3") && audio.clip.isReadyToPlay);
+		Do("frames 2");
+		Assert.False(audio.isPlaying);
+	}
+
+	[Fact]
 	public void RouteMapWrapsBothWaysAndZoomsBetweenOneAndTwo()
 	{
 		Open("GoRouteScene", "RouteScene");

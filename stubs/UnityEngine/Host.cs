@@ -243,7 +243,7 @@ namespace UnityEngine
                 return;
             }
         }
-        static void End(Coroutine c) { c.done = true; coroutines.Remove(c); }
+        internal static void End(Coroutine c) { c.done = true; coroutines.Remove(c); }
 
         static bool Ready(Coroutine c)
         {

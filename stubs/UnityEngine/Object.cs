@@ -111,6 +111,7 @@ namespace UnityEngine
             return Engine.StartCoroutine(this, (IEnumerator)Engine.Invoke(this, m, value));
         }
         public void StopAllCoroutines() => Engine.StopCoroutines(this);
+        public void StopCoroutine(Coroutine routine) => Engine.End(routine);
     }
 
     public class GameObject : Object
