@@ -24,13 +24,12 @@ public class CachedTextureDownloader : MonoSingleton<CachedTextureDownloader>
     {
         string hash1, hash2;
 
-        // The high 32 bits hash the first half of the string and the low bits hash the second
-        // half. The low int is sign-extended, so a negative low hash sets all the high bits
-        // through the OR.
+        // The high 32 bits hash the first half of the string and the low 32 bits hash the second
+        // half. The low int is taken unsigned, so a negative low hash leaves the high bits alone.
         hash1 = strText.Substring(0, strText.Length / 2);
         hash2 = strText.Substring(strText.Length / 2);
 
-        Int64 hashCode = (Int64)GetStableHashCode(hash1) << 32 | (Int64)GetStableHashCode(hash2);
+        Int64 hashCode = (Int64)GetStableHashCode(hash1) << 32 | (Int64)(uint)GetStableHashCode(hash2);
         return hashCode;
     }
 

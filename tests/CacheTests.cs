@@ -27,6 +27,9 @@ public class CacheTests : ServerTest
 		WWW second = Fetch(url);
 		Assert.StartsWith("file://", second.url);
 		Assert.Equal(48, second.texture.height);
+
+		string other = url.Replace("127.0.0.1", "localhost");   // another first half, the same second half
+		Assert.Equal(other, Fetch(other).url);
 	}
 
 	[Fact]
