@@ -386,7 +386,7 @@ public class CVRInfoScene : MonoSingletonScene<CVRInfoScene>
         {
             string signFilePath = MonoSingleton<JsonDataRead>.Instance.vrHighItems[MonoSingleton<JsonDataRead>.Instance.curHighVRID].signFilePath;
             string fileName = signFilePath.Substring(signFilePath.LastIndexOf("/") + 1);
-            string filePath = Application.streamingAssetsPath + "/" + fileName;
+            string filePath = Application.persistentDataPath + "/" + fileName;
 
             if (System.IO.File.Exists(filePath))
                 ret = false;
@@ -410,8 +410,13 @@ public class CVRInfoScene : MonoSingletonScene<CVRInfoScene>
 
         www = FingerLanguageVideoDownloader.DownloadVideo(signFilePath);
         yield return www;
+        if (www == null || www.error != null)   // cancelled or failed: nothing to play
+        {
+            videoPanel.SetActive(false);
+            yield break;
+        }
 
-        string filePath = Application.streamingAssetsPath + "/" + fileName;
+        string filePath = Application.persistentDataPath + "/" + fileName;
         videoCtrl.m_strFileName = MonoSingleton<JsonDataRead>.Instance.DataPath + signFilePath;
         videoCtrl.gameObject.SetActive(true);
         videoCtrl.enabled = true;
@@ -476,12 +481,14 @@ public class CVRInfoScene : MonoSingletonScene<CVRInfoScene>
             videoCtrl.gameObject.SetActive(false);
             videoCtrl.SeekTo(0);
             m_AudioSrc.Play();
+            isVideoPlay = false;
         }
         else
         {
             videoCtrl.gameObject.SetActive(true);
             videoCtrl.enabled = true;
             m_AudioSrc.Stop();
+            isVideoPlay = true;   // Update then leaves the narration stopped
         }
     }
 

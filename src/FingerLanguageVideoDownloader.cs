@@ -7,8 +7,8 @@ using UnityEngine;
 
 
 /// <summary>
-/// Downloads sign-language videos into streamingAssetsPath, keeping the last path segment of the
-/// URL as the file name.
+/// Downloads sign-language videos into persistentDataPath (streaming assets are read-only on a
+/// phone), keeping the last path segment of the URL as the file name.
 /// </summary>
 public class FingerLanguageVideoDownloader : MonoSingleton<FingerLanguageVideoDownloader>
 {
@@ -36,7 +36,7 @@ public class FingerLanguageVideoDownloader : MonoSingleton<FingerLanguageVideoDo
 
         UnityEngine.Debug.Log("截取的文件名：" + name);
 
-        string filePath = Application.streamingAssetsPath;
+        string filePath = Application.persistentDataPath;
         filePath += name;
 
 

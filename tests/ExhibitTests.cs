@@ -76,10 +76,12 @@ public class ExhibitTests : PlayerTest
 	public void TheSignVideoIsSavedOnceThenTheButtonPlaysAndStopsIt()
 	{
 		CVRInfoScene info = ToInfo();
+		AudioSource narration = info.GetComponent<AudioSource>();
+		Until(() => narration.isPlaying);
 		Do("call CVRInfoScene.OnFingerBtn");
 		Assert.True(info.confirmPanel.activeInHierarchy);
 		Do("call CVRInfoScene.ClickDownload");
-		string saved = Path.Combine(Application.streamingAssetsPath, "sign_hall.mp4");
+		string saved = Path.Combine(Application.persistentDataPath, "sign_hall.mp4");
 		Until(() => File.Exists(saved) && info.videoCtrl.GetCurrentState() == MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING);
 		Do("call CVRInfoScene.OnVideoClick", "call CVRInfoScene.OnVideoClick");
 		Assert.Equal(MediaPlayerCtrl.MEDIAPLAYER_STATE.PAUSED, info.videoCtrl.GetCurrentState());
@@ -87,9 +89,28 @@ public class ExhibitTests : PlayerTest
 		Do("call CVRInfoScene.ClickCancel", "call CVRInfoScene.OnFingerBtn");
 		Assert.False(info.videoPanel.activeSelf);
 		Assert.False(info.videoCtrl.gameObject.activeSelf);
-		Do("call CVRInfoScene.OnFingerBtn");
+		Do("call CVRInfoScene.OnFingerBtn", "frames 2");
 		Assert.True(info.videoCtrl.gameObject.activeSelf);
 		Assert.False(info.videoPanel.activeSelf);
+		Assert.False(narration.isPlaying);   // the narration waits while the sign video shows
+	}
+
+	[Fact]
+	public void ASignVideoTheServerLacksClosesThePanelAndPlaysNothing()
+	{
+		server.Content["vr"][0]["signFilePath"] = "video/none.mp4";
+		try
+		{
+			CVRInfoScene info = ToInfo();
+			Do("call CVRInfoScene.OnFingerBtn", "call CVRInfoScene.ClickDownload");
+			Until(() => !info.videoPanel.activeSelf);
+			Do("wait 0.5");
+			Assert.False(info.videoCtrl.gameObject.activeSelf);
+		}
+		finally
+		{
+			server.Content["vr"][0]["signFilePath"] = "video/sign_hall.mp4";
+		}
 	}
 
 	[Fact]
