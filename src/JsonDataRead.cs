@@ -409,6 +409,7 @@ public class JsonDataRead : MonoSingleton<JsonDataRead>
             curVRHighItems[i].sTitle = item["title"].ToString();
             curVRHighItems[i].nViewCount = int.Parse(item["viewCount"].ToString());
             curVRHighItems[i].nLikeCount = int.Parse(item["likeCount"].ToString());
+            curVRHighItems[i].signFilePath = item["signFilePath"].ToString();
             curVRHighItems[i].itemPrice = double.Parse(item["paid"].ToString());
             curVRHighItems[i].itemName = item["productName"].ToString();
             curVRHighItems[i].iosItemID = item["iosItemID"].ToString();
@@ -925,6 +926,7 @@ public class JsonDataRead : MonoSingleton<JsonDataRead>
                                                          hF * Mathf.Floor(i / IMAGE_WIDTH));
         texture.SetPixels(newColors, 0);
         texture.Apply();
+        Destroy(cloneTexture);
         return texture;
     }
 

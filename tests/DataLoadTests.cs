@@ -58,6 +58,8 @@ public class DataLoadTests : ServerTest
 		Assert.Equal(new[] { 1, 2 }, Data.vrHighItems.Select(v => v.nID));
 		Assert.Equal(3, Data.vrHighItems[0].sIntroImagePath.Length);
 		Assert.Equal("video/sign_hall.mp4", Data.vrHighItems[0].signFilePath);
+		Run(Data.LoadCurHighVRData());   // the refresh that cloneStartData copies over
+		Assert.Equal("video/sign_hall.mp4", Data.curVRHighItems[0].signFilePath);
 	}
 
 	[Fact]
