@@ -103,7 +103,7 @@ public class CARBuyScene :MonoSingletonScene<CARBuyScene>
     public void GoSite()
     {
 		string url = MonoSingleton<JsonDataRead>.Instance.arData[arID].sUrl;
-        if (!url.StartsWith("http://"))
+        if (!url.StartsWith("http://") && !url.StartsWith("https://"))
         {
             url = "http://" + url;
         }

@@ -89,7 +89,7 @@ public class CMuseum : MonoBehaviour
             case 3:
                 string tmp = MonoSingleton<JsonDataRead>.Instance.startItems[m_nID].sContent;
 
-                if (tmp.StartsWith("http://") == false)
+                if (tmp.StartsWith("http://") == false && tmp.StartsWith("https://") == false)
                 {
                     tmp = "http://" + tmp;
                 }

@@ -118,6 +118,8 @@ public class StartScreenTests : PlayerTest
 		Do("swipe " + Centred() + " -100");
 		Do("swipe " + Centred() + " -100");
 		Assert.Contains("OpenURL: " + baseUrl + "uploads/web/site.html", Do("click " + Centred()));   // 3: web address
+		JsonDataRead.Instance.startItems[2].sContent = "https://museum.example/";
+		Assert.Contains("OpenURL: https://museum.example/", Do("click " + Centred()));   // a secure one as it is
 		Do("swipe " + Centred() + " -100");
 		Do("click " + Centred());   // 4: AR buy page
 		WaitFor("ARBuyScene");
