@@ -15,9 +15,9 @@ public class NewBehaviourScript : MonoBehaviour {
 		if(Input.GetMouseButtonDown(0))
         {
 			Debug.Log("Mourse");
- 			// Each left click makes a new copy, and the reference to the previous one is
- 			// overwritten.
- 			webView1 = (SampleWebView)Instantiate(webViewOrg1);
+ 			// The first left click makes the copy; later clicks keep it rather than pile up more.
+ 			if (webView1 == null)
+ 				webView1 = (SampleWebView)Instantiate(webViewOrg1);
 		}
 	}
 }

@@ -204,7 +204,10 @@ public class PublicCallsTests : ServerTest
 		Assert.Equal(url, view.Url);
 		Assert.True(view.Visible);
 		Assert.Equal(85, view.MarginTop);
+		Host.SetMouse(Vector3.zero, true);   // a second click keeps the one view
+		Host.Frames(3);
 		Assert.Single(Object.FindObjectsOfType<SampleWebView>());
+		Assert.Single(Object.FindObjectsOfType<WebViewObject>());
 	}
 
 	[Fact]
