@@ -527,7 +527,7 @@ public class CVRScene : MonoSingletonScene<CVRScene> {
 
 	/// <summary>
 	/// Fills the six cubemap faces one after another; each face texture must match the cubemap's
-	/// face size for SetPixels.
+	/// face size for SetPixels. A face that fails to download keeps its last picture.
 	/// </summary>
 	public IEnumerator LoadVRImage( int nID ) {
 
@@ -552,7 +552,7 @@ public class CVRScene : MonoSingletonScene<CVRScene> {
 		
 		Texture2D texture = www.texture;
 		Color[] cubemapColors = texture.GetPixels();
-		m_Cubemap.SetPixels(cubemapColors, CubemapFace.PositiveZ);
+		if (www.error == null) m_Cubemap.SetPixels(cubemapColors, CubemapFace.PositiveZ);
 
 		www = CachedTextureDownloader.GetCachedWWW( MonoSingleton<JsonDataRead>.Instance.DataPath + vrInfo.vrImages[nID].backImagePath );
 	
@@ -561,7 +561,7 @@ public class CVRScene : MonoSingletonScene<CVRScene> {
 		
 		texture = www.texture;
 		cubemapColors = texture.GetPixels();
-		m_Cubemap.SetPixels(cubemapColors, CubemapFace.NegativeZ);
+		if (www.error == null) m_Cubemap.SetPixels(cubemapColors, CubemapFace.NegativeZ);
 
 		www = CachedTextureDownloader.GetCachedWWW ( MonoSingleton<JsonDataRead>.Instance.DataPath + vrInfo.vrImages[nID].leftImagePath );
 
@@ -570,7 +570,7 @@ public class CVRScene : MonoSingletonScene<CVRScene> {
 		
 		texture = www.texture;
 		cubemapColors = texture.GetPixels();
-		m_Cubemap.SetPixels(cubemapColors, CubemapFace.PositiveX);
+		if (www.error == null) m_Cubemap.SetPixels(cubemapColors, CubemapFace.PositiveX);
 		
 		www = CachedTextureDownloader.GetCachedWWW ( MonoSingleton<JsonDataRead>.Instance.DataPath + vrInfo.vrImages[nID].rightImagePath );
 		
@@ -579,7 +579,7 @@ public class CVRScene : MonoSingletonScene<CVRScene> {
 		
 		texture = www.texture;
 		cubemapColors = texture.GetPixels();
-		m_Cubemap.SetPixels(cubemapColors, CubemapFace.NegativeX);
+		if (www.error == null) m_Cubemap.SetPixels(cubemapColors, CubemapFace.NegativeX);
 
 		www = CachedTextureDownloader.GetCachedWWW ( MonoSingleton<JsonDataRead>.Instance.DataPath + vrInfo.vrImages[nID].downImagePath );
 
@@ -588,7 +588,7 @@ public class CVRScene : MonoSingletonScene<CVRScene> {
 	
 		texture = www.texture;
 		cubemapColors = texture.GetPixels ();
-		m_Cubemap.SetPixels (cubemapColors, CubemapFace.PositiveY);
+		if (www.error == null) m_Cubemap.SetPixels (cubemapColors, CubemapFace.PositiveY);
 
 		www = CachedTextureDownloader.GetCachedWWW ( MonoSingleton<JsonDataRead>.Instance.DataPath + vrInfo.vrImages[nID].upImagePath );
 
@@ -597,7 +597,7 @@ public class CVRScene : MonoSingletonScene<CVRScene> {
 	
 		texture = www.texture;
 		cubemapColors = texture.GetPixels ();
-		m_Cubemap.SetPixels (cubemapColors, CubemapFace.NegativeY);
+		if (www.error == null) m_Cubemap.SetPixels (cubemapColors, CubemapFace.NegativeY);
 
 		m_Cubemap.Apply();
 
@@ -646,7 +646,7 @@ public class CVRScene : MonoSingletonScene<CVRScene> {
 		
 		Texture2D texture = www.texture;
 		Color[] cubemapColors = texture.GetPixels();
-		m_Cubemap.SetPixels(cubemapColors, CubemapFace.PositiveZ);
+		if (www.error == null) m_Cubemap.SetPixels(cubemapColors, CubemapFace.PositiveZ);
 
 		
 		www = CachedTextureDownloader.GetCachedWWW ( MonoSingleton<JsonDataRead>.Instance.DataPath + vr3DInfo.backImagePath );
@@ -656,7 +656,7 @@ public class CVRScene : MonoSingletonScene<CVRScene> {
 		
 		texture = www.texture;
 		cubemapColors = texture.GetPixels();
-		m_Cubemap.SetPixels(cubemapColors, CubemapFace.NegativeZ);
+		if (www.error == null) m_Cubemap.SetPixels(cubemapColors, CubemapFace.NegativeZ);
 
 		
 		www = CachedTextureDownloader.GetCachedWWW ( MonoSingleton<JsonDataRead>.Instance.DataPath + vr3DInfo.rightImagePath );
@@ -666,7 +666,7 @@ public class CVRScene : MonoSingletonScene<CVRScene> {
 		
 		texture = www.texture;
 		cubemapColors = texture.GetPixels();
-		m_Cubemap.SetPixels(cubemapColors, CubemapFace.PositiveX);
+		if (www.error == null) m_Cubemap.SetPixels(cubemapColors, CubemapFace.PositiveX);
 
 	
 		www = CachedTextureDownloader.GetCachedWWW ( MonoSingleton<JsonDataRead>.Instance.DataPath + vr3DInfo.leftImagePath );
@@ -676,7 +676,7 @@ public class CVRScene : MonoSingletonScene<CVRScene> {
 		
 		texture = www.texture;
 		cubemapColors = texture.GetPixels();
-		m_Cubemap.SetPixels(cubemapColors, CubemapFace.NegativeX);
+		if (www.error == null) m_Cubemap.SetPixels(cubemapColors, CubemapFace.NegativeX);
 
 		
 		www = CachedTextureDownloader.GetCachedWWW ( MonoSingleton<JsonDataRead>.Instance.DataPath + vr3DInfo.upImagePath );
@@ -686,7 +686,7 @@ public class CVRScene : MonoSingletonScene<CVRScene> {
 
 		texture = www.texture;
 		cubemapColors = texture.GetPixels ();
-		m_Cubemap.SetPixels (cubemapColors, CubemapFace.PositiveY);
+		if (www.error == null) m_Cubemap.SetPixels (cubemapColors, CubemapFace.PositiveY);
 
 		
 		www = CachedTextureDownloader.GetCachedWWW ( MonoSingleton<JsonDataRead>.Instance.DataPath + vr3DInfo.downImagePath );
@@ -696,7 +696,7 @@ public class CVRScene : MonoSingletonScene<CVRScene> {
 		
 		texture = www.texture;
 		cubemapColors = texture.GetPixels ();
-		m_Cubemap.SetPixels (cubemapColors, CubemapFace.NegativeY);
+		if (www.error == null) m_Cubemap.SetPixels (cubemapColors, CubemapFace.NegativeY);
 		
 		m_Cubemap.Apply();
 		

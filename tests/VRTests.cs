@@ -147,6 +147,25 @@ public class VRTests : PlayerTest
 	}
 
 	[Fact]
+	public void APictureWhoseFacesTheServerLacksStillLoadsAndTheButtonsWork()
+	{
+		JsonNode picture = server.Content["vr"][0]["images"][1];
+		picture["faces"] = "cube/none/";
+		try
+		{
+			CVRScene vr = ToPanorama();
+			Do("click VRImagePrefab(Clone)#1");
+			Until(() => vr.m_ImageLabel.text == "Ding gallery");
+			Do("wait 3", "call CVRScene.ImageExplore");
+			Assert.True(vr.m_ImageView.gameObject.activeSelf);
+		}
+		finally
+		{
+			picture["faces"] = "cube/b/";
+		}
+	}
+
+	[Fact]
 	public void AGazeOfOverASecondOnNextOrBeforeChangesThePictureAndWraps()
 	{
 		CVRScene vr = ToPanorama();
