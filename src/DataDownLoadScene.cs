@@ -199,11 +199,18 @@ public class DataDownLoadScene : MonoBehaviour {
     }
 
     /// <summary>
-    /// Waits for the same WWW the caller yields on, then writes its bytes to disk.
+    /// Waits for the same WWW the caller yields on, then writes its bytes to disk. A failed file
+    /// ends the download as a cancel does, so nothing broken is written or reported complete.
     /// </summary>
     private IEnumerator SaveToLocal(WWW www, string savePath)
     {
         yield return www;
+        if (www.error != null)
+        {
+            OnClickCancel();
+            saveFinish = false;   // the loop may have ended first
+            yield break;
+        }
 
         File.WriteAllBytes(savePath, www.bytes);
     }

@@ -238,6 +238,22 @@ public class MoreJobsTests : PlayerTest
 		Do("call DataDownLoadScene.OnClickCancel", "wait 1");
 		Assert.True(scene.selectUI.activeSelf);
 		Assert.False(scene.complatePanel.activeSelf || scene.downloadingUI.activeSelf);
+
+		JsonNode mp3 = server.Content["pois"][1]["mp3"];
+		mp3["jp"] = "{base}uploads/poi/none.mp3";   // the server lacks the last file: no complete, nothing written
+		try
+		{
+			Do("select popList 日本語", "call DataDownLoadScene.OnClickDownLoad");
+			Until(() => !scene.downloadingUI.activeSelf);
+			Do("frames 2");
+			Assert.True(scene.selectUI.activeSelf);
+			Assert.False(scene.complatePanel.activeSelf);
+			Assert.False(File.Exists(Path.Combine(Application.persistentDataPath, "none.mp3")));
+		}
+		finally
+		{
+			mp3["jp"] = "{base}uploads/poi/102_jp.mp3";
+		}
 		Do("call DataDownLoadScene.OnClickBack");
 		WaitFor("StartScene");
 		Assert.Equal(0, Host.Exceptions);
