@@ -109,10 +109,10 @@ public class CVRItem : MonoBehaviour
         m_Texture.mainTexture = www.texture as Texture;
 
         // texture의 height를 조정해 주어야 한다.
-        float ratio = (float)www.texture.width / m_Texture.width;
+        float ratio = (float)m_Texture.mainTexture.width / m_Texture.width;
         // Scales the height to keep the aspect ratio at the widget's width. For example, a
         // 1200x800 picture in a 600 wide widget gives ratio 2 and height 400.
-        int height = (int)(www.texture.height / ratio);
+        int height = (int)(m_Texture.mainTexture.height / ratio);
         m_Texture.height = height;
 
         UnityEngine.Debug.Log("设置后高度:" + m_Texture.height);
