@@ -420,6 +420,8 @@ public class CVRInfoScene : MonoSingletonScene<CVRInfoScene>
         videoCtrl.m_strFileName = MonoSingleton<JsonDataRead>.Instance.DataPath + signFilePath;
         videoCtrl.gameObject.SetActive(true);
         videoCtrl.enabled = true;
+        m_AudioSrc.Stop();
+        isVideoPlay = true;   // as ClickPlayFingerVideo: the narration waits while the video plays
 
 
         Debug.Log("手语视频下载完毕，开始播放");

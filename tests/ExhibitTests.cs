@@ -83,7 +83,9 @@ public class ExhibitTests : PlayerTest
 		Do("call CVRInfoScene.ClickDownload");
 		string saved = Path.Combine(Application.persistentDataPath, "sign_hall.mp4");
 		Until(() => File.Exists(saved) && info.videoCtrl.GetCurrentState() == MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING);
-		Do("call CVRInfoScene.OnVideoClick", "call CVRInfoScene.OnVideoClick");
+		Do("frames 2");
+		Assert.False(narration.isPlaying);
+		Do("call CVRInfoScene.OnVideoClick");   // the playing video pauses at the first tap
 		Assert.Equal(MediaPlayerCtrl.MEDIAPLAYER_STATE.PAUSED, info.videoCtrl.GetCurrentState());
 
 		Do("call CVRInfoScene.ClickCancel", "call CVRInfoScene.OnFingerBtn");
