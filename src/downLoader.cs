@@ -143,8 +143,8 @@ internal class downLoader : MonoBehaviour
                 default:
                     mWWWProgress.transform.Rotate(0f, 0f, Time.deltaTime * 20f);
                     // Progress from 0 to 1 becomes a whole percent by truncation, so 0.456 shows
-                    // as 45%.
-                    float val_1 = curWWW.progress * 100f;
+                    // as 45%. While a new scan waits for its request there is none, and 0% shows.
+                    float val_1 = curWWW != null ? curWWW.progress * 100f : 0f;
                     int progress_1 = (int)val_1;
 
                     mLoadingPercent.transform.GetComponent<UILabel>().text = progress_1.ToString() + "%";
@@ -482,7 +482,7 @@ internal class downLoader : MonoBehaviour
 
                 // An empty response counts as no sound. Returning here adds no colliders, so this
                 // model gets no tap sounds.
-                if (!string.IsNullOrEmpty(curWWW.text))//如果声效存在
+                if (curWWW != null && !string.IsNullOrEmpty(curWWW.text))//如果声效存在
                 {
                     leftTapAudio = curWWW.audioClip;//将音效记录
                 }
@@ -510,7 +510,7 @@ internal class downLoader : MonoBehaviour
                     m_bShowProgressCircle = false;
                     yield break;//如果单机状态还没结束，跳出协程
                 }
-                if (!string.IsNullOrEmpty(curWWW.text))//如果声效存在
+                if (curWWW != null && !string.IsNullOrEmpty(curWWW.text))//如果声效存在
                 {
                     rightTapAudio = curWWW.audioClip;//将音效记录
                 }
@@ -691,7 +691,7 @@ internal class downLoader : MonoBehaviour
 
             throw new System.Exception("WWW download had an error:" + www.error);
         }
-        if (!string.IsNullOrEmpty(curWWW.error))
+        if (curWWW == null || !string.IsNullOrEmpty(curWWW.error))
         {
             Debug.Log("www error.......");
             m_bShowProgressCircle = false;
@@ -728,12 +728,12 @@ internal class downLoader : MonoBehaviour
         yield return curWWW;
 
         // If the first URL fails, the image is retried from DataPath plus imagePath.
-        if (!string.IsNullOrEmpty(curWWW.error))
+        if (curWWW != null && !string.IsNullOrEmpty(curWWW.error))
         {
             curWWW = new WWW(MonoSingleton<JsonDataRead>.Instance.DataPath + arData.imagePath);
             yield return curWWW;
         }
-        if (!string.IsNullOrEmpty(curWWW.error))
+        if (curWWW == null || !string.IsNullOrEmpty(curWWW.error))
         {
             Debug.Log("www error.......");
             m_bShowProgressCircle = false;

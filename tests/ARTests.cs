@@ -17,6 +17,7 @@ public class ARTests : PlayerTest
 
 	static Component Loader => Player.Live("downLoader");
 	static string State => Loader.GetType().GetField("curDownLoadState").GetValue(Loader).ToString();
+	static bool Loading => (bool)Loader.GetType().GetProperty("IsLoading").GetValue(Loader);
 	string Screen => player.Show();
 
 	[Fact]
@@ -56,6 +57,20 @@ public class ARTests : PlayerTest
 		Assert.False(model);
 		Do("recognize vase AssetBundle");
 		Until(() => GameObject.Find("wwwModel") != null);
+	}
+
+	[Theory]
+	[InlineData("vase AssetBundle")]
+	[InlineData("poster Image")]
+	public void FoundAgainWhileTheSpinnerShowsTheNewRunWaitsWithoutErrors(string target)
+	{
+		ToAR();
+		Do("recognize " + target);
+		Until(() => Loading);
+		Object.FindObjectOfType<ImageTargetBehaviour>().OnTrackerUpdate(TrackableBehaviour.Status.EXTENDED_TRACKED);
+		Host.Frames(3);
+		Assert.Contains("waiting for idle", player.Output);
+		Assert.Equal(0, Host.Exceptions);
 	}
 
 	[Fact]
