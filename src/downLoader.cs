@@ -149,7 +149,7 @@ internal class downLoader : MonoBehaviour
 
                     mLoadingPercent.transform.GetComponent<UILabel>().text = progress_1.ToString() + "%";
                     // isShowingModel makes ShowModel start once per finished bundle download. It
-                    // is reset wherever modelObj is destroyed.
+                    // is reset when a bundle download starts and wherever modelObj is destroyed.
                     if (m_targetType == "AssetBundle" && curWWW != null && curWWW.isDone && !isShowingModel)
                     {
                         isShowingModel = true;
@@ -435,6 +435,12 @@ internal class downLoader : MonoBehaviour
             AssetBundleRequest request = bundle.LoadAssetAsync(m_targetName, typeof(GameObject));
             yield return request;
             GameObject modelFbx = request.asset as GameObject;
+            if (modelFbx == null)
+            {
+                bundle.Unload(false);
+                m_bShowProgressCircle = false;
+                yield break;
+            }
             // Keeps the prefab's own rotation so MoveModelToCamera and MoveModelToTarget can
             // restore it.
             modelDefaultRote = modelFbx.transform.localEulerAngles;
@@ -529,12 +535,6 @@ internal class downLoader : MonoBehaviour
                 }
                 m_bShowProgressCircle = false;
             }
-            else
-            {
-                Log("Error:assetBundle InValid !!!!!!!!!!!!!!!!!!!!!!!");
-                m_bShowProgressCircle = false;
-                yield break;
-            }
 
             Debug.Log(" downLoadAsset End!!!");
 
@@ -546,6 +546,12 @@ internal class downLoader : MonoBehaviour
             {
                 m_btnUrl.SetActive(true);
             }
+        }
+        else
+        {
+            Log("Error:assetBundle InValid !!!!!!!!!!!!!!!!!!!!!!!");
+            m_bShowProgressCircle = false;
+            yield break;
         }
     }
 
@@ -675,6 +681,7 @@ internal class downLoader : MonoBehaviour
         }
 
         m_bShowProgressCircle = true;
+        isShowingModel = false;
 
         // Version 1 is fixed, so a bundle already cached for this URL is reused. Changed content
         // at the same URL is not fetched. This coroutine only downloads; FixedUpdate notices
@@ -688,8 +695,8 @@ internal class downLoader : MonoBehaviour
         if (!string.IsNullOrEmpty(www.error))
         {
             Debug.Log("www error");
-
-            throw new System.Exception("WWW download had an error:" + www.error);
+            m_bShowProgressCircle = false;
+            yield break;
         }
         if (curWWW == null || !string.IsNullOrEmpty(curWWW.error))
         {

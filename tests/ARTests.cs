@@ -1,4 +1,5 @@
 using System.IO;
+using System.Text.Json.Nodes;
 using UnityEngine;
 using Vuforia;
 using Xunit;
@@ -57,6 +58,37 @@ public class ARTests : PlayerTest
 		Assert.False(model);
 		Do("recognize vase AssetBundle");
 		Until(() => GameObject.Find("wwwModel") != null);
+	}
+
+	[Fact]
+	public void AFailedBundleStopsTheSpinnerAndARescanShowsTheModelAndItsAddress()
+	{
+		JsonObject vase = server.Content["scan"]["vase"].AsObject();
+		try
+		{
+			ToAR();
+			vase["android3D"] = "bundles/none.u3d";   // not on the server
+			Do("recognize vase AssetBundle");
+			Until(() => Loading);
+			Until(() => !Loading);
+			Assert.Equal(0, Host.Exceptions);
+			vase["android3D"] = "img/w64h80.png";   // a file that is no bundle
+			Do("lose", "recognize vase AssetBundle");
+			Until(() => Loading);
+			Until(() => !Loading);
+			vase["android3D"] = "bundles/vase_ar.u3d";
+			vase["soundLeft"] = "";   // no tap sounds
+			vase["soundRight"] = "";
+			Do("lose", "recognize vase AssetBundle");
+			Until(() => Player.Find("UI_Root/m_btnUrl") != null);
+			Assert.NotNull(GameObject.Find("wwwModel"));
+		}
+		finally
+		{
+			vase["android3D"] = "bundles/vase_ar.u3d";
+			vase["soundLeft"] = "snd/vase_left.mp3";
+			vase["soundRight"] = "snd/vase_right.mp3";
+		}
 	}
 
 	[Theory]
