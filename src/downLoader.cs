@@ -720,7 +720,7 @@ internal class downLoader : MonoBehaviour
         {
             yield return null;
         }
-        if (arData.android3D.StartsWith("http"))
+        if (arData.imagePath.StartsWith("http"))
         {
             m_ImageUrl = arData.imagePath;
         }

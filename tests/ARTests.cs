@@ -133,6 +133,18 @@ public class ARTests : PlayerTest
 		Assert.DoesNotContain("playing", Screen);
 		Assert.NotNull(Player.Find("closeRecoBtn"));
 		Assert.Equal("Idle", State);
+
+		JsonObject poster = server.Content["scan"]["poster"].AsObject();
+		poster["imageFilePath"] = "{base}uploads/img/w64h80.png";   // a whole address
+		try
+		{
+			Do("recognize poster Image");
+			Until(() => Player.Find("Plane") != null);
+		}
+		finally
+		{
+			poster["imageFilePath"] = "img/w64h80.png";
+		}
 	}
 
 	[Fact]
