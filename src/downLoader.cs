@@ -408,7 +408,7 @@ internal class downLoader : MonoBehaviour
             Debug.Log("m_vidioManager is destroyed........");
         }
 
-        if (null != m_AudioSrc && m_AudioSrc.isPlaying)
+        if (null != m_AudioSrc)
         {
             // Clearing the clip keeps FixedUpdate from restarting it.
             m_AudioSrc.Stop();
@@ -749,6 +749,10 @@ internal class downLoader : MonoBehaviour
 
         PlaySound();
 
+        if (m_planeTexture != null)
+        {
+            Destroy(m_planeTexture);
+        }
         m_planeTexture = curWWW.texture;
         m_Plane.GetComponent<MeshRenderer>().material.mainTexture = m_planeTexture;
 
@@ -792,9 +796,6 @@ internal class downLoader : MonoBehaviour
         m_VideoManager.transform.parent = this.transform;
 
         Debug.Log("DownLoader Complete !!!");
-
-        // 隐藏进度条
-        m_bShowProgressCircle = false;
 
         if (!string.IsNullOrEmpty(arData.url))
         {
