@@ -74,6 +74,8 @@ public class ARModelShowScene :  MonoBehaviour
         if (!string.IsNullOrEmpty(www.error))
         {
             Debug.Log("www error......." + www.error);
+            isDownLoadingModel = false;
+            waitingBar.SetActive(false);
             yield break;
         }
 		
@@ -81,13 +83,20 @@ public class ARModelShowScene :  MonoBehaviour
         if (bundle != null)
         {
             // The asset name is the text before the first "_", so "chair_01" loads "chair". A name
-            // without "_" makes Substring throw.
-            string assetName = objName.Substring(0, objName.IndexOf("_"));
+            // without "_" is used whole.
+            string assetName = objName.Split('_')[0];
             Debug.Log("AssetBundle存在,assetName :" + assetName);
             AssetBundleRequest request = bundle.LoadAssetAsync(assetName, typeof(GameObject));
             yield return request;
             
             GameObject modelFbx = request.asset as GameObject;
+            if (modelFbx == null)
+            {
+                isDownLoadingModel = false;
+                waitingBar.SetActive(false);
+                bundle.Unload(false);
+                yield break;
+            }
 
             GameObject obj = (GameObject)Instantiate(modelFbx);
             yield return obj;
@@ -111,6 +120,11 @@ public class ARModelShowScene :  MonoBehaviour
             bundle.Unload(false);
             www.Dispose();
             Debug.Log("assetBundle Unload!!!!");
+        }
+        else
+        {
+            isDownLoadingModel = false;
+            waitingBar.SetActive(false);
         }
     }
 

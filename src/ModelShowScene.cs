@@ -74,13 +74,15 @@ public class ModelShowScene : MonoBehaviour
         yield return www;
 
         // The asset name is the file name before the first underscore, with .u3d removed. For
-        // example, vase_01.u3d gives vase. A name with no underscore throws an exception.
+        // example, vase_01.u3d gives vase. A name with no underscore is used whole.
         string objName = path.Substring(path.LastIndexOf("/") + 1);
         objName = objName.Replace(".u3d", string.Empty);
 
         if (!string.IsNullOrEmpty(www.error))
         {
             Debug.Log("www error......." + www.error);
+            isDownLoadingModel = false;
+            waitingBar.SetActive(false);
             yield break;
         }
 
@@ -88,13 +90,20 @@ public class ModelShowScene : MonoBehaviour
 
         if (bundle != null)
         {
-            string assetName = objName.Substring(0, objName.IndexOf("_"));
+            string assetName = objName.Split('_')[0];
 
             Debug.Log("AssetBundle存在,assetName :" + assetName);
 
             AssetBundleRequest request = bundle.LoadAssetAsync(assetName, typeof(GameObject));
             yield return request;
             GameObject modelFbx = request.asset as GameObject;
+            if (modelFbx == null)
+            {
+                isDownLoadingModel = false;
+                waitingBar.SetActive(false);
+                bundle.Unload(false);
+                yield break;
+            }
 
             GameObject obj = Instantiate(modelFbx) as GameObject;
 
@@ -118,6 +127,11 @@ public class ModelShowScene : MonoBehaviour
 
             Debug.Log("assetBundle Unload!!!!");
 
+        }
+        else
+        {
+            isDownLoadingModel = false;
+            waitingBar.SetActive(false);
         }
 
     }

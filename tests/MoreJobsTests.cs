@@ -46,6 +46,28 @@ public class MoreJobsTests : PlayerTest
 	}
 
 	[Fact]
+	public void AModelThatFailsToDownloadHidesTheWaitingBarAndBackWorks()
+	{
+		JsonNode bell = server.Content["antiques"][1];
+		bell["android3d"] = "{base}uploads/bundles/none_02.u3d";
+		try
+		{
+			Open("Go3DModelScene", "ModelShowMenu");
+			Until(() => Player.Find("modelImagePrefab(Clone)#1") != null);
+			Do("click modelImagePrefab(Clone)#1");
+			WaitFor("ModelShowScene");
+			Until(() => !Live<ModelShowScene>().waitingBar.activeSelf);
+			Assert.Equal("Chime bell", Text("title"));
+			Do("key escape");
+			WaitFor("ModelShowMenu");
+		}
+		finally
+		{
+			bell["android3d"] = "{base}uploads/bundles/bell_02.u3d";
+		}
+	}
+
+	[Fact]
 	public void ColumnsStackByTheirOwnHeightsAndRelativePathsLoad()
 	{
 		JsonArray antiques = server.Content["antiques"].AsArray();
