@@ -47,8 +47,10 @@ public class UIManager : MonoBehaviour {
 
 
 		if(m_uiLabelShow) {
-			// This starts a coroutine every frame while the flag is set. The flag clears only when
-			// one finishes, 2 seconds later.
+			// The flag is taken here, so one coroutine runs a show; a new show restarts the 2
+			// seconds instead of an older one hiding the label early.
+			m_uiLabelShow = false;
+			StopAllCoroutines ();
 			StartCoroutine ("ShowResultLabel");
 		}
 	}
@@ -57,7 +59,6 @@ public class UIManager : MonoBehaviour {
 		m_resultLabel.gameObject.SetActive(true);
 		yield return new WaitForSeconds(2);
 		m_resultLabel.gameObject.SetActive(false);
-		m_uiLabelShow = false;
 	}
 
 	void OnApplicationPause( bool pause )
