@@ -59,6 +59,7 @@ public class UIManager : MonoBehaviour {
 		m_resultLabel.gameObject.SetActive(true);
 		yield return new WaitForSeconds(2);
 		m_resultLabel.gameObject.SetActive(false);
+		m_uiLabelShow = false;
 	}
 
 	void OnApplicationPause( bool pause )

@@ -797,6 +797,10 @@ internal class downLoader : MonoBehaviour
 
         Debug.Log("DownLoader Complete !!!");
 
+        // 隐藏进度条
+        if (m_VideoManager.GetCurrentState() == MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING)   // else FixedUpdate waits for it to play
+            m_bShowProgressCircle = false;
+
         if (!string.IsNullOrEmpty(arData.url))
         {
             m_btnUrl.SetActive(true);
