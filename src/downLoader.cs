@@ -143,13 +143,13 @@ internal class downLoader : MonoBehaviour
                 default:
                     mWWWProgress.transform.Rotate(0f, 0f, Time.deltaTime * 20f);
                     // Progress from 0 to 1 becomes a whole percent by truncation, so 0.456 shows
-                    // as 45%.
-                    float val_1 = curWWW.progress * 100f;
+                    // as 45%. While a new scan waits for its request there is none, and 0% shows.
+                    float val_1 = curWWW != null ? curWWW.progress * 100f : 0f;
                     int progress_1 = (int)val_1;
 
                     mLoadingPercent.transform.GetComponent<UILabel>().text = progress_1.ToString() + "%";
                     // isShowingModel makes ShowModel start once per finished bundle download. It
-                    // is reset wherever modelObj is destroyed.
+                    // is reset when a bundle download starts and wherever modelObj is destroyed.
                     if (m_targetType == "AssetBundle" && curWWW != null && curWWW.isDone && !isShowingModel)
                     {
                         isShowingModel = true;
@@ -408,7 +408,7 @@ internal class downLoader : MonoBehaviour
             Debug.Log("m_vidioManager is destroyed........");
         }
 
-        if (null != m_AudioSrc && m_AudioSrc.isPlaying)
+        if (null != m_AudioSrc)
         {
             // Clearing the clip keeps FixedUpdate from restarting it.
             m_AudioSrc.Stop();
@@ -435,6 +435,12 @@ internal class downLoader : MonoBehaviour
             AssetBundleRequest request = bundle.LoadAssetAsync(m_targetName, typeof(GameObject));
             yield return request;
             GameObject modelFbx = request.asset as GameObject;
+            if (modelFbx == null)
+            {
+                bundle.Unload(false);
+                m_bShowProgressCircle = false;
+                yield break;
+            }
             // Keeps the prefab's own rotation so MoveModelToCamera and MoveModelToTarget can
             // restore it.
             modelDefaultRote = modelFbx.transform.localEulerAngles;
@@ -482,7 +488,7 @@ internal class downLoader : MonoBehaviour
 
                 // An empty response counts as no sound. Returning here adds no colliders, so this
                 // model gets no tap sounds.
-                if (!string.IsNullOrEmpty(curWWW.text))//如果声效存在
+                if (curWWW != null && !string.IsNullOrEmpty(curWWW.text))//如果声效存在
                 {
                     leftTapAudio = curWWW.audioClip;//将音效记录
                 }
@@ -510,7 +516,7 @@ internal class downLoader : MonoBehaviour
                     m_bShowProgressCircle = false;
                     yield break;//如果单机状态还没结束，跳出协程
                 }
-                if (!string.IsNullOrEmpty(curWWW.text))//如果声效存在
+                if (curWWW != null && !string.IsNullOrEmpty(curWWW.text))//如果声效存在
                 {
                     rightTapAudio = curWWW.audioClip;//将音效记录
                 }
@@ -529,12 +535,6 @@ internal class downLoader : MonoBehaviour
                 }
                 m_bShowProgressCircle = false;
             }
-            else
-            {
-                Log("Error:assetBundle InValid !!!!!!!!!!!!!!!!!!!!!!!");
-                m_bShowProgressCircle = false;
-                yield break;
-            }
 
             Debug.Log(" downLoadAsset End!!!");
 
@@ -546,6 +546,12 @@ internal class downLoader : MonoBehaviour
             {
                 m_btnUrl.SetActive(true);
             }
+        }
+        else
+        {
+            Log("Error:assetBundle InValid !!!!!!!!!!!!!!!!!!!!!!!");
+            m_bShowProgressCircle = false;
+            yield break;
         }
     }
 
@@ -675,6 +681,7 @@ internal class downLoader : MonoBehaviour
         }
 
         m_bShowProgressCircle = true;
+        isShowingModel = false;
 
         // Version 1 is fixed, so a bundle already cached for this URL is reused. Changed content
         // at the same URL is not fetched. This coroutine only downloads; FixedUpdate notices
@@ -688,10 +695,10 @@ internal class downLoader : MonoBehaviour
         if (!string.IsNullOrEmpty(www.error))
         {
             Debug.Log("www error");
-
-            throw new System.Exception("WWW download had an error:" + www.error);
+            m_bShowProgressCircle = false;
+            yield break;
         }
-        if (!string.IsNullOrEmpty(curWWW.error))
+        if (curWWW == null || !string.IsNullOrEmpty(curWWW.error))
         {
             Debug.Log("www error.......");
             m_bShowProgressCircle = false;
@@ -713,7 +720,7 @@ internal class downLoader : MonoBehaviour
         {
             yield return null;
         }
-        if (arData.android3D.StartsWith("http"))
+        if (arData.imagePath.StartsWith("http"))
         {
             m_ImageUrl = arData.imagePath;
         }
@@ -728,12 +735,12 @@ internal class downLoader : MonoBehaviour
         yield return curWWW;
 
         // If the first URL fails, the image is retried from DataPath plus imagePath.
-        if (!string.IsNullOrEmpty(curWWW.error))
+        if (curWWW != null && !string.IsNullOrEmpty(curWWW.error))
         {
             curWWW = new WWW(MonoSingleton<JsonDataRead>.Instance.DataPath + arData.imagePath);
             yield return curWWW;
         }
-        if (!string.IsNullOrEmpty(curWWW.error))
+        if (curWWW == null || !string.IsNullOrEmpty(curWWW.error))
         {
             Debug.Log("www error.......");
             m_bShowProgressCircle = false;
@@ -742,6 +749,10 @@ internal class downLoader : MonoBehaviour
 
         PlaySound();
 
+        if (m_planeTexture != null)
+        {
+            Destroy(m_planeTexture);
+        }
         m_planeTexture = curWWW.texture;
         m_Plane.GetComponent<MeshRenderer>().material.mainTexture = m_planeTexture;
 
@@ -787,7 +798,8 @@ internal class downLoader : MonoBehaviour
         Debug.Log("DownLoader Complete !!!");
 
         // 隐藏进度条
-        m_bShowProgressCircle = false;
+        if (m_VideoManager.GetCurrentState() == MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING)   // else FixedUpdate waits for it to play
+            m_bShowProgressCircle = false;
 
         if (!string.IsNullOrEmpty(arData.url))
         {

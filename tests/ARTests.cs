@@ -1,4 +1,5 @@
 using System.IO;
+using System.Text.Json.Nodes;
 using UnityEngine;
 using Vuforia;
 using Xunit;
@@ -17,6 +18,7 @@ public class ARTests : PlayerTest
 
 	static Component Loader => Player.Live("downLoader");
 	static string State => Loader.GetType().GetField("curDownLoadState").GetValue(Loader).ToString();
+	static bool Loading => (bool)Loader.GetType().GetProperty("IsLoading").GetValue(Loader);
 	string Screen => player.Show();
 
 	[Fact]
@@ -59,6 +61,51 @@ public class ARTests : PlayerTest
 	}
 
 	[Fact]
+	public void AFailedBundleStopsTheSpinnerAndARescanShowsTheModelAndItsAddress()
+	{
+		JsonObject vase = server.Content["scan"]["vase"].AsObject();
+		try
+		{
+			ToAR();
+			vase["android3D"] = "bundles/none.u3d";   // not on the server
+			Do("recognize vase AssetBundle");
+			Until(() => Loading);
+			Until(() => !Loading);
+			Assert.Equal(0, Host.Exceptions);
+			vase["android3D"] = "img/w64h80.png";   // a file that is no bundle
+			Do("lose", "recognize vase AssetBundle");
+			Until(() => Loading);
+			Until(() => !Loading);
+			vase["android3D"] = "bundles/vase_ar.u3d";
+			vase["soundLeft"] = "";   // no tap sounds
+			vase["soundRight"] = "";
+			Do("lose", "recognize vase AssetBundle");
+			Until(() => Player.Find("UI_Root/m_btnUrl") != null);
+			Assert.NotNull(GameObject.Find("wwwModel"));
+		}
+		finally
+		{
+			vase["android3D"] = "bundles/vase_ar.u3d";
+			vase["soundLeft"] = "snd/vase_left.mp3";
+			vase["soundRight"] = "snd/vase_right.mp3";
+		}
+	}
+
+	[Theory]
+	[InlineData("vase AssetBundle")]
+	[InlineData("poster Image")]
+	public void FoundAgainWhileTheSpinnerShowsTheNewRunWaitsWithoutErrors(string target)
+	{
+		ToAR();
+		Do("recognize " + target);
+		Until(() => Loading);
+		Object.FindObjectOfType<ImageTargetBehaviour>().OnTrackerUpdate(TrackableBehaviour.Status.EXTENDED_TRACKED);
+		Host.Frames(3);
+		Assert.Contains("waiting for idle", player.Output);
+		Assert.Equal(0, Host.Exceptions);
+	}
+
+	[Fact]
 	public void AModelShowTargetOpensTheModelView()
 	{
 		ToAR();
@@ -86,6 +133,18 @@ public class ARTests : PlayerTest
 		Assert.DoesNotContain("playing", Screen);
 		Assert.NotNull(Player.Find("closeRecoBtn"));
 		Assert.Equal("Idle", State);
+
+		JsonObject poster = server.Content["scan"]["poster"].AsObject();
+		poster["imageFilePath"] = "{base}uploads/img/w64h80.png";   // a whole address
+		try
+		{
+			Do("recognize poster Image");
+			Until(() => Player.Find("Plane") != null);
+		}
+		finally
+		{
+			poster["imageFilePath"] = "img/w64h80.png";
+		}
 	}
 
 	[Fact]
