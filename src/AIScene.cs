@@ -30,7 +30,7 @@ public class AIScene : MonoBehaviour {
 
 		for(int i = 0;i <MonoSingleton<JsonDataRead>.Instance.qaData.Length;i ++)
 		{
-			GameObject q = (GameObject)Instantiate(AIQuestionPrefab);
+			GameObject q = Instantiate(AIQuestionPrefab);
 			q.name = "question" + MonoSingleton<JsonDataRead>.Instance.qaData[i].id;
 			q.GetComponent<AIQuestion>().id = MonoSingleton<JsonDataRead>.Instance.qaData[i].id;
 			q.GetComponent<AIQuestion>().questionText.text = MonoSingleton<JsonDataRead>.Instance.qaData[i].question;

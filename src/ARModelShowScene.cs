@@ -98,7 +98,7 @@ public class ARModelShowScene :  MonoBehaviour
                 yield break;
             }
 
-            GameObject obj = (GameObject)Instantiate(modelFbx);
+            GameObject obj = Instantiate(modelFbx);
             yield return obj;
 
             // 退出下载并加载场

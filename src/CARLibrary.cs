@@ -67,7 +67,7 @@ public class CARLibrary : MonoSingletonScene<CARLibrary> {
 		m_Items = new CARItem[ITEM_COUNT];
 
 		for (int i = 0; i < ITEM_COUNT; i++) {
-			m_Items[i] = Instantiate(itemPrefab) as CARItem;
+			m_Items[i] = Instantiate(itemPrefab);
 			m_Items[i].transform.SetParent(m_ScrollView.transform);
 
 			// Three columns centred on x = 0: i = 0,1,2 give -200, 0, 200.

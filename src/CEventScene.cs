@@ -49,7 +49,7 @@ public class CEventScene : MonoSingletonScene<CEventScene> {
 
 		m_Items = new CEventDataItem[ITEM_COUNT];
 		for (int i = 0; i < ITEM_COUNT; i++) {
-			m_Items[i] = Instantiate(eventItemPrefab) as CEventDataItem;
+			m_Items[i] = Instantiate(eventItemPrefab);
 			m_Items[i].transform.SetParent(m_ScrollView.transform);
 			m_Items[i].transform.localPosition = new Vector2(0, posY);
 			m_Items[i].transform.localScale = Vector2.one;	

@@ -115,7 +115,7 @@ public class CMuseum : MonoBehaviour
 
         // This runs after the download, whether it succeeded or failed. m_bLoaded is set either
         // way, so the waiting bar hides even on error.
-        tmp.mainTexture = www.texture as Texture;
+        tmp.mainTexture = www.texture;
         m_bLoaded = true;
     }
 }

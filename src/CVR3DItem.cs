@@ -61,7 +61,7 @@ public class CVR3DItem : MonoBehaviour
 
         yield return www;
 
-        m_Texture.mainTexture = www.texture as Texture;
+        m_Texture.mainTexture = www.texture;
         m_bLoaded = true;
     }
 }

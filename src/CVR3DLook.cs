@@ -94,7 +94,7 @@ public class CVR3DLook : MonoSingletonScene<CVR3DLook>
 			GameObject fbx = m_WWW.assetBundle.mainAsset as GameObject;
 			yield return fbx;
 			
-			m_Obj = Instantiate(fbx) as GameObject;
+			m_Obj = Instantiate(fbx);
 			yield return m_Obj;
 
 			m_Obj.transform.SetParent(m_3DItem);

@@ -57,7 +57,7 @@ public class CVRImage : MonoBehaviour
 
         // A failed download still sets m_bLoaded, which hides the bar over whatever texture WWW
         // returns.
-        m_Image.mainTexture = www.texture as Texture;
+        m_Image.mainTexture = www.texture;
  
         m_bLoaded = true;
     }

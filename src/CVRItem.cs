@@ -106,7 +106,7 @@ public class CVRItem : MonoBehaviour
 
         yield return www;
 
-        m_Texture.mainTexture = www.texture as Texture;
+        m_Texture.mainTexture = www.texture;
 
         // texture의 height를 조정해 주어야 한다.
         float ratio = (float)m_Texture.mainTexture.width / m_Texture.width;

@@ -94,7 +94,7 @@ public class CVRScene : MonoSingletonScene<CVRScene> {
 		
 		// Width squared over height squared, e.g. 1920x1080 gives about 3.16, the horizontal
 		// stretch applied to the loading bar.
-		float a = (Screen.width * Screen.width) / (float)Screen.height / (float)Screen.height;
+		float a = (Screen.width * Screen.width) / (float)Screen.height / Screen.height;
 		m_LoadingBar.transform.localScale = new Vector3 (a, 1, 1);
 		m_LeftCircle.transform.localScale = new Vector2 (0.5f, 0.5f);
 		m_RightCircle.transform.localScale = new Vector2 (0.5f, 0.5f);

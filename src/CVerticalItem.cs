@@ -62,7 +62,7 @@ public class CVerticalItem : MonoBehaviour
 
         yield return www;
 
-        m_Image.mainTexture = www.texture as Texture;
+        m_Image.mainTexture = www.texture;
 
         m_bLoaded = true;
     }

@@ -29,7 +29,7 @@ public class CachedTextureDownloader : MonoSingleton<CachedTextureDownloader>
         hash1 = strText.Substring(0, strText.Length / 2);
         hash2 = strText.Substring(strText.Length / 2);
 
-        Int64 hashCode = (Int64)GetStableHashCode(hash1) << 32 | (Int64)(uint)GetStableHashCode(hash2);
+        Int64 hashCode = (Int64)GetStableHashCode(hash1) << 32 | (uint)GetStableHashCode(hash2);
         return hashCode;
     }
 

@@ -63,7 +63,7 @@ public class ImageShowItem : MonoBehaviour
         }
         yield return www;
 
-        m_Image.mainTexture = www.texture as Texture;
+        m_Image.mainTexture = www.texture;
 
         // Set even when the load fails, so the waiting bar always hides after the attempt.
         m_bLoaded = true;

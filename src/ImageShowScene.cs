@@ -158,7 +158,7 @@ public class ImageShowScene : MonoBehaviour
 
         curImage.mainTexture = www.texture;
         float aspect = curImage.mainTexture.width / (float)curImage.mainTexture.height;
-        float scrollAspect = (float)SCROLL_WIDTH / SCROLL_HEIGHT;
+        float scrollAspect = SCROLL_WIDTH / SCROLL_HEIGHT;
 
         // Wider images are fitted to the 640 width and taller ones to the 860 height. For example,
         // a 1280x720 image gives 640x360.

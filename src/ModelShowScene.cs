@@ -105,7 +105,7 @@ public class ModelShowScene : MonoBehaviour
                 yield break;
             }
 
-            GameObject obj = Instantiate(modelFbx) as GameObject;
+            GameObject obj = Instantiate(modelFbx);
 
             yield return obj;
 

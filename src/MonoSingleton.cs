@@ -21,10 +21,10 @@ public abstract class MonoSingleton<T> : MonoBehaviour where T:MonoSingleton<T>
 	public static GameObject CreateInstance()
 	{
 		GameObject go = new GameObject ("_Singleton_" + typeof(T).ToString(), typeof(T));
-		if ((bool)go) {
+		if (go) {
 			_instance = go.GetComponent<T>(); 
 			DontDestroyOnLoad(go); 
-			if ((bool)_instance) {
+			if (_instance) {
 				_instance.Init();          
 			} 
 		}

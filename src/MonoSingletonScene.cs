@@ -15,12 +15,12 @@ public abstract class MonoSingletonScene<T> : MonoBehaviour where T:MonoSingleto
 				_instance = FindObjectOfType(typeof(T)) as T;
 				if (_instance == null) {
 					GameObject go = new GameObject ("_SingletonScene_" + typeof(T).ToString(), typeof(T));
-					if ((bool)go) {
+					if (go) {
 						_instance = go.GetComponent<T>() ; 
 					}
 				}
 
-				if ((bool)_instance) {
+				if (_instance) {
 					_instance.Init();
 				} 
 			}

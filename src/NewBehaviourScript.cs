@@ -17,7 +17,7 @@ public class NewBehaviourScript : MonoBehaviour {
 			Debug.Log("Mourse");
  			// The first left click makes the copy; later clicks keep it rather than pile up more.
  			if (webView1 == null)
- 				webView1 = (SampleWebView)Instantiate(webViewOrg1);
+ 				webView1 = Instantiate(webViewOrg1);
 		}
 	}
 }

@@ -43,7 +43,7 @@ public class PlayModel : MonoBehaviour
 		AssetBundle assetBundle = www.assetBundle;
 
 		GameObject modelFbx = (GameObject)assetBundle.mainAsset;
-		GameObject instance = Instantiate(modelFbx) as GameObject;
+		GameObject instance = Instantiate(modelFbx);
 		// StopPlay finds the model by this exact name.
 		instance.name = "wwwModel";
 

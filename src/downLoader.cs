@@ -787,7 +787,7 @@ internal class downLoader : MonoBehaviour
         Vector3 pos = this.gameObject.transform.position;
 
         // 实例化视频播放器
-        m_VideoManager = (MediaPlayerCtrl)Instantiate(videoManagerOrg, pos, transform.localRotation);
+        m_VideoManager = Instantiate(videoManagerOrg, pos, transform.localRotation);
         // 设置视频文件
         m_VideoManager.m_strFileName = m_videoUrl;
         // 相对targe旋转90°
@@ -840,7 +840,7 @@ internal class downLoader : MonoBehaviour
             webSite = null;
         }
 
-        webSite = GameObject.Instantiate(webSiteOrg) as WebSite;
+        webSite = GameObject.Instantiate(webSiteOrg);
 
         webSite.curWebSiteUrl = siteUrl;
 
@@ -879,7 +879,7 @@ internal class downLoader : MonoBehaviour
             webSite = null;
         }
 
-        webSite = GameObject.Instantiate(webSiteOrg) as WebSite;
+        webSite = GameObject.Instantiate(webSiteOrg);
 
         webSite.curWebSiteUrl = siteUrl;
 
