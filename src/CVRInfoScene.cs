@@ -404,7 +404,6 @@ public class CVRInfoScene : MonoSingletonScene<CVRInfoScene>
     public IEnumerator DownLoadVideo()
     {
         string signFilePath = MonoSingleton<JsonDataRead>.Instance.vrHighItems[MonoSingleton<JsonDataRead>.Instance.curHighVRID].signFilePath;
-        string fileName = signFilePath.Substring(signFilePath.LastIndexOf("/") + 1);
 
         Debug.Log("开始下载手语视频");
 
@@ -416,7 +415,6 @@ public class CVRInfoScene : MonoSingletonScene<CVRInfoScene>
             yield break;
         }
 
-        string filePath = Application.persistentDataPath + "/" + fileName;
         videoCtrl.m_strFileName = MonoSingleton<JsonDataRead>.Instance.DataPath + signFilePath;
         videoCtrl.gameObject.SetActive(true);
         videoCtrl.enabled = true;

@@ -64,9 +64,7 @@ public class CachedTextureDownloader : MonoSingleton<CachedTextureDownloader>
         // 300시간 이상되면 다시 부르도록 함.
         bool web = false;
 
-        bool isExist = false;
-
-        isExist = File.Exists(filePath);
+        bool isExist = File.Exists(filePath);
 
         if (isExist)
         {

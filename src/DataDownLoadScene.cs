@@ -191,9 +191,7 @@ public class DataDownLoadScene : MonoBehaviour {
         // file name.
         string fileName = webPath.Substring(webPath.LastIndexOf("/"));
 
-        string savePath = string.Empty;
-
-        savePath = Application.persistentDataPath + "/" + fileName;
+        string savePath = Application.persistentDataPath + "/" + fileName;
         StartCoroutine(SaveToLocal(www, savePath));
         return www;
     }

@@ -21,8 +21,7 @@ public class FirstScene : MonoBehaviour {
     void Awake()
     {
         curPageCount = 0;
-        string path = string.Empty;
-        path = Application.persistentDataPath + "/" + "firstin";
+        string path = Application.persistentDataPath + "/" + "firstin";
 
         // When the marker file exists, the intro pages are skipped and WaitScene loads straight
         // away.

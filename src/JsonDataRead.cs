@@ -151,16 +151,16 @@ public class JsonDataRead : MonoSingleton<JsonDataRead>
     {
         WWWForm form = new WWWForm();
         form.AddField("phoneId", GetDeviceId());
-        if(true) Debug.Log("请求版本参数phoneId:" + GetDeviceId());
+        Debug.Log("请求版本参数phoneId:" + GetDeviceId());
         form.AddField("phoneType", "android");
-        if (true) Debug.Log("请求版本参数appVer:" + GetAppVer());
+        Debug.Log("请求版本参数appVer:" + GetAppVer());
         form.AddField("appVer", GetAppVer());
-        if (true) Debug.Log("请求版本参数channelId:0");
+        Debug.Log("请求版本参数channelId:0");
         form.AddField("channelId", "0");
 
         WWW www = new WWW(BasePath + "App/getVersion",form);
         yield return www;
-        if(true) Debug.Log(www.text);
+        Debug.Log(www.text);
         JsonData json = JsonMapper.ToObject(www.text);
         VersionManager.Instance.hasNewVersion = (bool)json["hasNewVer"];
         if(VersionManager.Instance.hasNewVersion)
@@ -183,8 +183,7 @@ public class JsonDataRead : MonoSingleton<JsonDataRead>
 
     public string GetAppVer()
     {
-        string appVer = string.Empty;
-        appVer = Application.version;
+        string appVer = Application.version;
         return appVer;
     }
 

@@ -55,9 +55,7 @@ public class ModelShowScene : MonoBehaviour
             www.Dispose();
             www = null;
         }
-        var path = string.Empty;
-
-        path = JsonDataRead.Instance.modelData[curSelectIndex].androidPath;
+        var path = JsonDataRead.Instance.modelData[curSelectIndex].androidPath;
 
         Debug.Log("创建www链接,地址：" + path);
         if (path.StartsWith("http"))

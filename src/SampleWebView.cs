@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
 
 public class SampleWebView : MonoBehaviour {
 
@@ -51,10 +50,9 @@ public class SampleWebView : MonoBehaviour {
 			case RuntimePlatform.OSXPlayer:
 			case RuntimePlatform.IPhonePlayer:
 			case RuntimePlatform.Android:
-				string src = Path.Combine(Application.streamingAssetsPath, Url);
+				// src is the URL itself. A value without "://" is read as a local file path.
+				string src = Url;
 				string result = string.Empty;
-					// src is the URL itself. A value without "://" is read as a local file path.
-					src = Url; 
 
 				if (src.Contains("://")) {
 							WWW www = new WWW (src);
