@@ -25,7 +25,7 @@ public class CPOIScene : MonoSingletonScene<CPOIScene>
 	private bool isDataLoaded = false;
 	private bool isMp3Loaded = false;
 	private bool isItemInit = false;
-	private bool isLoadingMap3 = false;
+	private bool isLoadingMp3 = false;
 	private bool isVoiceOn = true;
 	private bool isShowLanguagePanel = false;
 	private Coroutine initItems;
@@ -33,7 +33,7 @@ public class CPOIScene : MonoSingletonScene<CPOIScene>
 	void Awake ()
 	{
 		isShowLanguagePanel = false;
-		isLoadingMap3 = false;
+		isLoadingMp3 = false;
 
 		isDataLoaded = false;
 		isMp3Loaded = false;
@@ -177,11 +177,11 @@ public class CPOIScene : MonoSingletonScene<CPOIScene>
 	}
 	
 	/// <summary>
-	/// isLoadingMap3 marks an active download so a language change does not start a second one.
+	/// isLoadingMp3 marks an active download so a language change does not start a second one.
 	/// </summary>
 	IEnumerator DownloadMp3()
 	{
-		isLoadingMap3 = true;
+		isLoadingMp3 = true;
 		string key = GetContentKey();
 		
 		var www = CachedTextureDownloader.GetCachedWWW(URLTool.Instance.GetDownLoadURL(JsonDataRead.Instance.poiData.voiceURL[key].ToString()));
@@ -192,7 +192,7 @@ public class CPOIScene : MonoSingletonScene<CPOIScene>
 		Debug.Log("=====================--------------音频下载好开始播放");
 		if(isVoiceOn)
 			audio.Play();
-		isLoadingMap3 = false;
+		isLoadingMp3 = false;
 	}
 	
 	public void OnCloseClick()
@@ -230,7 +230,7 @@ public class CPOIScene : MonoSingletonScene<CPOIScene>
 			initItems = StartCoroutine(InitItems());
 			
 			//设置声音为当前语言
-			if(!isLoadingMap3)
+			if(!isLoadingMp3)
 			{
 				audio.Stop ();
 				StartCoroutine(DownloadMp3());

@@ -263,15 +263,15 @@ public class CStartScene : MonoSingletonScene<CStartScene>
 	/// </summary>
 	int GetRightItemID()
     {
-        float fLeftPos = m_Museum[0].transform.localPosition.x;
-        int nLeftID = 0;
+        float fRightPos = m_Museum[0].transform.localPosition.x;
+        int nRightID = 0;
         for (int i = 1; i < 3; i++) {
-            if (m_Museum[i].transform.localPosition.x > fLeftPos) {
-                nLeftID = i;
-                fLeftPos = m_Museum[i].transform.localPosition.x;
+            if (m_Museum[i].transform.localPosition.x > fRightPos) {
+                nRightID = i;
+                fRightPos = m_Museum[i].transform.localPosition.x;
             }
         }
-        return nLeftID;
+        return nRightID;
     }
 
 	public void OpenMap()

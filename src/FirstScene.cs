@@ -11,7 +11,7 @@ public class FirstScene : MonoBehaviour {
     public Transform redPoint;
     public GameObject[] pages;
 
-    private int curPageCount;
+    private int curPageIndex;
 
     /// <summary>
     /// Indicator x positions, one for each page. This array and pages must have the same length, or
@@ -20,7 +20,7 @@ public class FirstScene : MonoBehaviour {
     private float[] pointPos = new float[] { -45, 0, 45 };
     void Awake()
     {
-        curPageCount = 0;
+        curPageIndex = 0;
         string path = Application.persistentDataPath + "/" + "firstin";
 
         // When the marker file exists, the intro pages are skipped and WaitScene loads straight
@@ -63,23 +63,23 @@ public class FirstScene : MonoBehaviour {
         // last page at the end.
         if (isRight)
         {
-            curPageCount--;
-            if (curPageCount < 0)
+            curPageIndex--;
+            if (curPageIndex < 0)
             {
-                curPageCount = 0;
+                curPageIndex = 0;
             }
-            scrollView.GetComponent<UICenterOnChild>().CenterOn(pages[curPageCount].transform);
+            scrollView.GetComponent<UICenterOnChild>().CenterOn(pages[curPageIndex].transform);
         }
         else
         {
-            curPageCount++;
-            if (curPageCount > (pages.Length - 1))
+            curPageIndex++;
+            if (curPageIndex > (pages.Length - 1))
             {
-                curPageCount = (pages.Length - 1);
+                curPageIndex = (pages.Length - 1);
             }
-            scrollView.GetComponent<UICenterOnChild>().CenterOn(pages[curPageCount].transform);
+            scrollView.GetComponent<UICenterOnChild>().CenterOn(pages[curPageIndex].transform);
         }
 
-        redPoint.localPosition = new Vector3(pointPos[curPageCount], redPoint.localPosition.y, redPoint.localPosition.z);
+        redPoint.localPosition = new Vector3(pointPos[curPageIndex], redPoint.localPosition.y, redPoint.localPosition.z);
     }
 }

@@ -79,9 +79,9 @@ public class ImageShowScene : MonoBehaviour
             }
 
             float oldDistance = Vector2.Distance(oldTouch1.position, oldTouch2.position);
-            float newDisteance = Vector2.Distance(firstTouch.position, secondTouch.position);
+            float newDistance = Vector2.Distance(firstTouch.position, secondTouch.position);
 
-            float offset = newDisteance - oldDistance;
+            float offset = newDistance - oldDistance;
 
             // 200 px of change in finger distance adds 1 to the scale. Scale is clamped to the
             // range 1 to 2.

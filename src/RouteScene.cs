@@ -35,9 +35,9 @@ public class RouteScene : MonoBehaviour
 			}
 			
 			float oldDistance = Vector2.Distance(oldTouch1.position,oldTouch2.position);
-			float newDisteance = Vector2.Distance(firstTouch.position,secondTouch.position);
+			float newDistance = Vector2.Distance(firstTouch.position,secondTouch.position);
 			
-			float offset = newDisteance - oldDistance;
+			float offset = newDistance - oldDistance;
 			
 			float scaleFactor = offset / 200f;
             Vector3 localScale = curImage.transform.localScale;

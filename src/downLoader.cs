@@ -144,10 +144,10 @@ internal class downLoader : MonoBehaviour
                     mWWWProgress.transform.Rotate(0f, 0f, Time.deltaTime * 20f);
                     // Progress from 0 to 1 becomes a whole percent by truncation, so 0.456 shows
                     // as 45%. While a new scan waits for its request there is none, and 0% shows.
-                    float val_1 = curWWW != null ? curWWW.progress * 100f : 0f;
-                    int progress_1 = (int)val_1;
+                    float percent = curWWW != null ? curWWW.progress * 100f : 0f;
+                    int progress = (int)percent;
 
-                    mLoadingPercent.transform.GetComponent<UILabel>().text = progress_1.ToString() + "%";
+                    mLoadingPercent.transform.GetComponent<UILabel>().text = progress.ToString() + "%";
                     // isShowingModel makes ShowModel start once per finished bundle download. It
                     // is reset when a bundle download starts and wherever modelObj is destroyed.
                     if (m_targetType == "AssetBundle" && curWWW != null && curWWW.isDone && !isShowingModel)
