@@ -4,7 +4,7 @@ using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 6 and 8-12 through the player: info page, 3D items, exhibit page, 3D model, events, gallery.</summary>
+/// <summary>Through the player: the info page, 3D items, exhibit page, 3D model, events, gallery.</summary>
 public class ExhibitTests : PlayerTest
 {
 	CVRInfoScene ToInfo(int entry = 0)

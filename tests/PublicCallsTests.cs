@@ -8,7 +8,7 @@ using VR_AR;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>Job 25: public calls that no script makes, each through its own code.</summary>
+/// <summary>Public calls that no script makes, each through its own code.</summary>
 public class PublicCallsTests : ServerTest
 {
 	public class Kept : MonoSingleton<Kept>

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 3, 4 and 23 through the player: the splash panorama, the start screen, navigation.</summary>
+/// <summary>Through the player: the splash panorama, the start screen, navigation.</summary>
 public class StartScreenTests : PlayerTest
 {
 	static string Label(string name) { return Player.Find(name).GetComponent<UILabel>().text; }

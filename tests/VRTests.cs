@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 5 and 7 through the player: the VR menu with its locks, the panorama viewer.</summary>
+/// <summary>Through the player: the VR menu with its locks, the panorama viewer.</summary>
 public class VRTests : PlayerTest
 {
 	const string Next = "gyro 0 0.3007 -0.9537 0", Before = "gyro 0 0.4617 -0.887 0", Ahead = "gyro 0 0 1 0";

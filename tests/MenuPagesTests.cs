@@ -5,8 +5,8 @@ using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 13-20 and 24 through the player: 3D models, Q&amp;A, feedback, QR/POI, route, offline download, AR library.</summary>
-public class MoreJobsTests : PlayerTest
+/// <summary>The start menu's pages through the player: 3D models, Q&amp;A, feedback, QR/POI, route, offline download, AR library.</summary>
+public class MenuPagesTests : PlayerTest
 {
 	void Open(string button, string scene)
 	{
@@ -41,7 +41,7 @@ public class MoreJobsTests : PlayerTest
 		Do("key escape");
 		WaitFor("ModelShowMenu");
 		Until(() => Shown<ModelImageItem>().Count(i => i.m_Image.mainTexture) == 3);
-		Assert.Contains("SUCCESS CACHE LOAD OF file://", player.Output.Substring(mark));   // job 24: pictures reused
+		Assert.Contains("SUCCESS CACHE LOAD OF file://", player.Output.Substring(mark));   // pictures are reused from the cache
 		Assert.Equal(0, Host.Exceptions);
 	}
 
