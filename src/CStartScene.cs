@@ -183,12 +183,12 @@ public class CStartScene : MonoSingletonScene<CStartScene>
 
 	public void GoVRMenuScene()
 	{
-		MonoSingleton<CSceneManager>.Instance.LoadScene(("StartScene"), "VRMenu");
+		MonoSingleton<CSceneManager>.Instance.LoadScene("StartScene", "VRMenu");
 	}
 
 	public void GoARMenuScene()
 	{
-		MonoSingleton<CSceneManager>.Instance.LoadScene(("StartScene"), "ARMenu");
+		MonoSingleton<CSceneManager>.Instance.LoadScene("StartScene", "ARMenu");
 	}
 
 	/// <summary>
@@ -303,17 +303,17 @@ public class CStartScene : MonoSingletonScene<CStartScene>
 
 	public void Go3DModelScene()
 	{
-		MonoSingleton<CSceneManager>.Instance.LoadScene(("StartScene"), "ModelShowMenu");
+		MonoSingleton<CSceneManager>.Instance.LoadScene("StartScene", "ModelShowMenu");
 	}
 
 	public void GoQRScene()
 	{
-		MonoSingleton<CSceneManager>.Instance.LoadScene(("StartScene"), "QRScene");
+		MonoSingleton<CSceneManager>.Instance.LoadScene("StartScene", "QRScene");
 	}
 
 	public void GoAIScene()
 	{
-		MonoSingleton<CSceneManager>.Instance.LoadScene(("StartScene"), "AIScene");
+		MonoSingleton<CSceneManager>.Instance.LoadScene("StartScene", "AIScene");
 	}
 
 	public void GoPOIScene(string _poiId)
@@ -327,15 +327,15 @@ public class CStartScene : MonoSingletonScene<CStartScene>
 
 	public void GoRouteScene()
 	{
-		MonoSingleton<CSceneManager>.Instance.LoadScene(("StartScene"), "RouteScene");
+		MonoSingleton<CSceneManager>.Instance.LoadScene("StartScene", "RouteScene");
 	}
 
 	public void GoDownLoadScene()
 	{
-		MonoSingleton<CSceneManager>.Instance.LoadScene(("StartScene"), "DataDownLoadScene");
+		MonoSingleton<CSceneManager>.Instance.LoadScene("StartScene", "DataDownLoadScene");
 	}
 	public void OnClickFeedback()
 	{
-		MonoSingleton<CSceneManager>.Instance.LoadScene(("StartScene"), "FeedbackScene");
+		MonoSingleton<CSceneManager>.Instance.LoadScene("StartScene", "FeedbackScene");
 	}
 }

@@ -142,12 +142,12 @@ public class CVR3DScene : MonoBehaviour
 	public void GoVRScene()
 	{
 		MonoSingleton<JsonDataRead>.Instance.b3DVR = true;
-		MonoSingleton<CSceneManager>.Instance.LoadScene("VR3DScene", ("VRScene"));
+		MonoSingleton<CSceneManager>.Instance.LoadScene("VR3DScene", "VRScene");
 	}
 
 	public void Go3DScene()
 	{
-		MonoSingleton<CSceneManager>.Instance.LoadScene("VR3DScene", ("3DScene"));
+		MonoSingleton<CSceneManager>.Instance.LoadScene("VR3DScene", "3DScene");
 	}
 
 	/// <summary>
