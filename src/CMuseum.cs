@@ -74,9 +74,8 @@ public class CMuseum : MonoBehaviour
         switch(MonoSingleton<JsonDataRead>.Instance.startItems[m_nID].nType)
         {
             case 1:
-                                    // For types 1, 2 and 4, sContent must parse as an int, or
-                                    // int.Parse throws.
-                                    MonoSingleton<JsonDataRead>.Instance.FindHighVRIndex(
+                // For types 1, 2 and 4, sContent must parse as an int, or int.Parse throws.
+                MonoSingleton<JsonDataRead>.Instance.FindHighVRIndex(
                     int.Parse(MonoSingleton<JsonDataRead>.Instance.startItems[m_nID].sContent));
                 MonoSingleton<CSceneManager>.Instance.LoadScene("StartScene", "InfoScene");
                 break;
